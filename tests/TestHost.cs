@@ -13,7 +13,7 @@ using Xunit;
 namespace Modeling.Tests
 {
     /// <summary>Plays the host for a test: a new active station, a shown panel, typed values.</summary>
-    internal static class TestHost
+    internal static partial class TestHost
     {
         public static Station NewStation()
         {
