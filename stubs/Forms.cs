@@ -260,9 +260,11 @@ namespace ABB.Robotics.RobotStudio.Stations.Forms
 
         public VectorControl()
         {
-            m_label.Dock = DockStyle.Top;
-            m_label.Height = 15;
-            m_panel.Dock = DockStyle.Fill;
+            Size = new Size(240, 45);
+            m_label.SetBounds(0, 0, 240, 15);
+            m_label.Anchor = AnchorStyles.Top | AnchorStyles.Left | AnchorStyles.Right;
+            m_panel.SetBounds(0, 16, 240, 28);
+            m_panel.Anchor = AnchorStyles.Top | AnchorStyles.Left | AnchorStyles.Right;
             m_panel.WrapContents = false;
             Controls.Add(m_label);
             Controls.Add(m_panel);
@@ -273,7 +275,6 @@ namespace ABB.Robotics.RobotStudio.Stations.Forms
                 m_boxes[i] = box;
                 m_panel.Controls.Add(box);
             }
-            Height = 45;
         }
 
         public override string Text { get => m_label.Text; set => m_label.Text = value; }
@@ -337,13 +338,13 @@ namespace ABB.Robotics.RobotStudio.Stations.Forms
 
         public ObjectSelectionControl()
         {
-            m_label.Dock = DockStyle.Top;
-            m_label.Height = 15;
-            m_box.Dock = DockStyle.Top;
+            Size = new Size(240, 40);
+            m_label.SetBounds(0, 0, 240, 15);
+            m_box.SetBounds(0, 16, 240, 20);
+            m_label.Anchor = m_box.Anchor = AnchorStyles.Top | AnchorStyles.Left | AnchorStyles.Right;
             m_box.ReadOnly = true;
             Controls.Add(m_label);
             Controls.Add(m_box);
-            Height = 40;
             Selection.SelectedObjects.ObjectAdded += OnSelectionAdded;
         }
 
