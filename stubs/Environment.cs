@@ -354,11 +354,11 @@ namespace ABBInternal.GUISupport
 
         public MultiObjectSelectionControl()
         {
-            SelectedObjects = new SelectedObjectCollection(this);
+            SelectedObjects = new ABBInternal.GUISupport.SelectedObjectCollection(this);
             Selection.SelectedObjects.ObjectAdded += OnSelectionAdded;
         }
 
-        public new SelectedObjectCollection SelectedObjects { get; }
+        public new ABBInternal.GUISupport.SelectedObjectCollection SelectedObjects { get; }
         public event EventHandler SelectedObjectsChanged;
 
         public void AddTypeFilter<T>() { if (!m_types.Contains(typeof(T))) m_types.Add(typeof(T)); }
