@@ -182,10 +182,11 @@ namespace ABB.Robotics.RobotStudio.Stations.Forms
         }
     }
 
-    /// <summary>A labelled number box: the value is SI, the text shows it in display units.</summary>
+    /// <summary>A labelled number box: the value is SI, the text shows it in display units; Text is the label above the box.</summary>
     public class NumericTextBox : UserControl
     {
         readonly TextBox m_box = new TextBox();
+        readonly Label m_label = new Label { Dock = DockStyle.Top, Height = 15, Visible = false };
         double m_value;
         bool m_updating;
         BuiltinQuantity m_quantity;
@@ -195,11 +196,13 @@ namespace ABB.Robotics.RobotStudio.Stations.Forms
             m_box.Dock = DockStyle.Fill;
             m_box.TextChanged += (s, e) => OnTextEdited();
             Controls.Add(m_box);
+            Controls.Add(m_label);
             Height = m_box.PreferredHeight;
             ShowText();
         }
 
         public TextBox InnerTextBox => m_box;
+        public override string Text { get => m_label.Text; set { m_label.Text = value; m_label.Visible = !string.IsNullOrEmpty(value); } }
         public string LabelText { get; set; }
         public object ErrorProviderControl { get; set; }
         public double MaxValue { get; set; } = double.MaxValue;
