@@ -54,8 +54,8 @@ namespace RobotStudio.UI.Modeling
                 textBoxWire.Text = _wire.ToString();
 
                 // Check if there is a section defined at the picked position
-                var matInv = ((Part) _wire.Body.Parent).Transform.GlobalMatrix.InverseRigid();
-                // The pick is moved into the part's frame before asking the wire which section
+                var matInv = _wire.Body.Transform.GlobalMatrix.InverseRigid();
+                // The pick is moved into the body's frame before asking the wire which section
                 // contains it.
                 _section = wire.GetSection(matInv.MultiplyPoint(e.PickedPosition));
                 UpdateControlState();
