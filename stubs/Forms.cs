@@ -263,7 +263,7 @@ namespace ABB.Robotics.RobotStudio.Stations.Forms
 
         public VectorControl()
         {
-            m_label.Dock = DockStyle.Top;
+            m_label.AutoSize = true; Padding = new Padding(0, 15, 0, 0);   // the label sits above the docked boxes
             m_label.Height = 15;
             m_panel.Dock = DockStyle.Fill;
             m_panel.WrapContents = false;
@@ -340,7 +340,7 @@ namespace ABB.Robotics.RobotStudio.Stations.Forms
 
         public ObjectSelectionControl()
         {
-            m_label.Dock = DockStyle.Top;
+            m_label.AutoSize = true; Padding = new Padding(0, 15, 0, 0);   // the label sits above the docked box
             m_label.Height = 15;
             m_box.Dock = DockStyle.Top;
             m_box.ReadOnly = true;
@@ -439,7 +439,7 @@ namespace ABB.Robotics.RobotStudio.Stations.Forms
 
         public ToolControlBase()
         {
-            CreateButton = new Button { Text = "Create", Enabled = false };
+            CreateButton = new Button { Text = "Create", Enabled = false, Visible = false };
             ApplyButton = new Button { Text = "Apply", Enabled = false, Visible = false };
             ClearButton = new Button { Text = "Clear", Visible = false };
             CloseButton = new Button { Text = "Close", Visible = false };
