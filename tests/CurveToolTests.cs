@@ -40,6 +40,7 @@ namespace Modeling.Tests
 
         static void Type3(Control tool, string name, double x, double y, double z) => TestHost.Type(TestHost.Find<PositionControl>(tool, name), x, y, z);
 
+        /// <summary>Clicks into the box: it takes the focus and raises its Enter event.</summary>
         static void FocusInto(NumericTextBox box)
         {
             box.InnerTextBox.Focus();
@@ -47,7 +48,10 @@ namespace Modeling.Tests
             Assert.True(box.ContainsFocus);
         }
 
-        /// <summary>Selects the list's "Add New" row, types the point (mm) and adds it with the button, or with Enter.</summary>
+        /// <summary>
+        /// Selects the list's "Add New" row, types the point (mm) and adds it with the button, or with Enter.
+        /// (On Windows the row stays selected after an insert; Mono's list box moves the selection to the new row.)
+        /// </summary>
         static void AddSplinePoint(Create2DSplineTool tool, double x, double y, double z, bool enter = false)
         {
             var list = TestHost.Find<ListBox>(tool, "listBox1");
