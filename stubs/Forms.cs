@@ -186,8 +186,9 @@ namespace ABB.Robotics.RobotStudio.Stations.Forms
     public class NumericTextBox : UserControl
     {
         readonly TextBox m_box = new TextBox();
+        readonly Label m_label = new Label { Dock = DockStyle.Left, Width = 120, TextAlign = ContentAlignment.MiddleLeft, Visible = false };
         double m_value;
-        bool m_updating;
+        bool m_updating, m_showLabel;
         BuiltinQuantity m_quantity;
 
         public NumericTextBox()
@@ -195,17 +196,19 @@ namespace ABB.Robotics.RobotStudio.Stations.Forms
             m_box.Dock = DockStyle.Fill;
             m_box.TextChanged += (s, e) => OnTextEdited();
             Controls.Add(m_box);
+            Controls.Add(m_label);
             Height = m_box.PreferredHeight;
             ShowText();
         }
 
         public TextBox InnerTextBox => m_box;
-        public string LabelText { get; set; }
+        /// <summary>Shown left of the box where ShowLabel is set.</summary>
+        public string LabelText { get => m_label.Text; set { m_label.Text = value; m_label.Visible = m_showLabel && !string.IsNullOrEmpty(value); } }
         public object ErrorProviderControl { get; set; }
         public double MaxValue { get; set; } = double.MaxValue;
         public double MinValue { get; set; } = double.MinValue;
         public bool ReadOnly { get => m_box.ReadOnly; set => m_box.ReadOnly = value; }
-        public bool ShowLabel { get; set; }
+        public bool ShowLabel { get => m_showLabel; set { m_showLabel = value; LabelText = LabelText; } }
         public double StepSize { get; set; } = 1;
         public bool UserEdited { get; set; }
         public event EventHandler ValueChanged;
@@ -490,11 +493,12 @@ namespace ABB.Robotics.RobotStudio.Stations.Forms
         /// <summary>Host side: validate the panel and enable Create/Apply, as after each edit.</summary>
         public void Revalidate()
         {
-            if (IsDisposed || !ValidatesItself) return;
-            CreateButton.Enabled = ApplyButton.Enabled = ValidateToolControl();
+            if (IsDisposed) return;
+            if (ValidatesItself) CreateButton.Enabled = ApplyButton.Enabled = ValidateToolControl();
+            else if (NeedsSelection) CreateButton.Enabled = ApplyButton.Enabled = Selection.Count > 0;
         }
 
-        /// <summary>Panels that do not override ValidateToolControl enable their buttons themselves.</summary>
+        /// <summary>Panels that do not override ValidateToolControl enable their buttons themselves, or by NeedsSelection.</summary>
         bool ValidatesItself => GetType().GetMethod("ValidateToolControl",
             System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).DeclaringType != typeof(ToolControlBase);
 
