@@ -235,22 +235,25 @@ namespace Modeling.Tests
         }
 
         [Theory]
-        [InlineData(typeof(BooleanOperationUnion))]
-        [InlineData(typeof(BooleanOperationIntersect))]
-        [InlineData(typeof(BooleanOperationSubtract))]
-        public void RemovedBodiesTakeTheirPartOnlyWhenItIsLeftEmpty(Type panel)
+        [InlineData(typeof(BooleanOperationUnion), 0)]
+        [InlineData(typeof(BooleanOperationUnion), 1)]
+        [InlineData(typeof(BooleanOperationIntersect), 0)]
+        [InlineData(typeof(BooleanOperationIntersect), 1)]
+        [InlineData(typeof(BooleanOperationSubtract), 0)]
+        [InlineData(typeof(BooleanOperationSubtract), 1)]
+        public void RemovedBodiesTakeTheirPartOnlyWhenItIsLeftEmpty(Type panel, int keeper)
         {
             var station = TestHost.NewStation();
             Body a = TestHost.Box(0, 0, 0, 0.1, 0.1, 0.1), b = TestHost.Box(0.05, 0, 0, 0.15, 0.1, 0.1), spare = TestHost.Box(1, 1, 1, 2, 2, 2);
-            var partA = TestHost.AddPart(station, "A", a, spare);
-            TestHost.AddPart(station, "B", b);
+            var parts = new[] { TestHost.AddPart(station, "A", a), TestHost.AddPart(station, "B", b) };
+            parts[keeper].Bodies.Add(spare);
             var tool = ShowBoolean(panel, a, b);
             KeepOriginal(tool).Checked = false;
 
             tool.PressCreate();
 
-            Assert.Equal(new[] { "A", "Part_1" }, station.GraphicComponents.Select(c => c.Name));
-            Assert.Same(spare, Assert.Single(partA.Bodies));
+            Assert.Equal(new[] { parts[keeper].Name, "Part_1" }, station.GraphicComponents.Select(c => c.Name));
+            Assert.Same(spare, Assert.Single(parts[keeper].Bodies));
             tool.PressClose();
         }
 
