@@ -203,7 +203,7 @@ namespace ABB.Robotics.RobotStudio.Stations.Forms
 
         public TextBox InnerTextBox => m_box;
         public override string Text { get => m_label.Text; set { m_label.Text = value; m_label.Visible = !string.IsNullOrEmpty(value); } }
-        public string LabelText { get; set; }
+        public string LabelText { get => Text; set => Text = value; }
         public object ErrorProviderControl { get; set; }
         public double MaxValue { get; set; } = double.MaxValue;
         public double MinValue { get; set; } = double.MinValue;
@@ -494,11 +494,12 @@ namespace ABB.Robotics.RobotStudio.Stations.Forms
         /// <summary>Host side: validate the panel and enable Create/Apply, as after each edit.</summary>
         public void Revalidate()
         {
-            if (IsDisposed || !ValidatesItself) return;
-            CreateButton.Enabled = ApplyButton.Enabled = ValidateToolControl();
+            if (IsDisposed) return;
+            if (ValidatesItself) CreateButton.Enabled = ApplyButton.Enabled = ValidateToolControl();
+            else if (NeedsSelection) CreateButton.Enabled = ApplyButton.Enabled = Selection.Count > 0;
         }
 
-        /// <summary>Panels that do not override ValidateToolControl enable their buttons themselves.</summary>
+        /// <summary>Panels that do not override ValidateToolControl enable their buttons themselves, or by NeedsSelection.</summary>
         bool ValidatesItself => GetType().GetMethod("ValidateToolControl",
             System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).DeclaringType != typeof(ToolControlBase);
 
