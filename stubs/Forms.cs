@@ -200,7 +200,17 @@ namespace ABB.Robotics.RobotStudio.Stations.Forms
         }
 
         public TextBox InnerTextBox => m_box;
-        public string LabelText { get; set; }
+        Label m_label;
+        /// <summary>A caption shown above the box (Controls[0] stays the box).</summary>
+        public string LabelText
+        {
+            get => m_label?.Text;
+            set
+            {
+                if (m_label == null) { m_label = new Label { Dock = DockStyle.Top, Height = 15 }; Controls.Add(m_label); Height += m_label.Height; }
+                m_label.Text = value;
+            }
+        }
         public object ErrorProviderControl { get; set; }
         public double MaxValue { get; set; } = double.MaxValue;
         public double MinValue { get; set; } = double.MinValue;
