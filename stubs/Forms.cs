@@ -203,7 +203,12 @@ namespace ABB.Robotics.RobotStudio.Stations.Forms
 
         public TextBox InnerTextBox => m_box;
         public override string Text { get => m_label.Text; set { m_label.Text = value; m_label.Visible = !string.IsNullOrEmpty(value); } }
-        public string LabelText { get => Text; set => Text = value; }
+        /// <summary>The same caption as Text; a box made in code grows to show it.</summary>
+        public string LabelText
+        {
+            get => Text;
+            set { if (!m_label.Visible && !string.IsNullOrEmpty(value)) Height += m_label.Height; Text = value; }
+        }
         public object ErrorProviderControl { get; set; }
         public double MaxValue { get; set; } = double.MaxValue;
         public double MinValue { get; set; } = double.MinValue;
