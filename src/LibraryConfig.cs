@@ -116,12 +116,12 @@ namespace RobotStudio.UI.Modeling
             if(items.Length > 0 || groups.Count > 0)
             {
               var attrInfo = new AttribInfo();
-              // Ungrouped items go first with no condition, and Evaluate counts a missing
-              // condition as true.
-              if(items.Length > 0)
-                attrInfo.ItemGroups.Add(new ComboItemGroup { Items = items });
               foreach(XmlElement grpElem in groups)
                 attrInfo.ItemGroups.Add(new ComboItemGroup { Condition = grpElem.GetAttribute("condition"), Items = GetItems(grpElem) });
+              // Ungrouped items go last with no condition, and Evaluate counts a missing
+              // condition as true, so they apply where no group's condition holds.
+              if(items.Length > 0)
+                attrInfo.ItemGroups.Add(new ComboItemGroup { Items = items });
               cbo.Tag = attrInfo;
             }
             _attribCombos.Add(cbo);

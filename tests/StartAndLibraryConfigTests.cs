@@ -33,7 +33,7 @@ namespace Modeling.Tests
   <Attribute name='Size' caption='Size:' items='S=Small;M=Medium;L=Large' />
   <Attribute name='Fingers' caption='Short fingers:'>
     <ItemGroup condition='{Size} = L'><Item value='3' /><Item value='6' caption='Six (6)' /></ItemGroup>
-    <ItemGroup><Item value='2' caption='Two (2)' /></ItemGroup>
+    <Item value='2' caption='Two (2)' />
   </Attribute>
   <Attribute name='Jaw' caption='Jaw type:' />
   <Attribute name='Stroke' caption='Stroke (mm):' type='length' min='15' max='300' />
@@ -102,7 +102,7 @@ namespace Modeling.Tests
   <Attribute name='Size' caption='Size:' items='5=Small;10=Large' />
   <Attribute name='Fingers' caption='Fingers:'>
     <ItemGroup condition='{condition}'><Item value='3' /></ItemGroup>
-    <ItemGroup><Item value='2' /></ItemGroup>
+    <Item value='2' />
   </Attribute>
   <Variant>G_{{Size}}_{{Fingers}}.rslib</Variant>
 </Type>"))
