@@ -182,10 +182,11 @@ namespace ABB.Robotics.RobotStudio.Stations.Forms
         }
     }
 
-    /// <summary>A labelled number box: the value is SI, the text shows it in display units.</summary>
+    /// <summary>A labelled number box: the value is SI, the text shows it in display units; Text is the label above the box.</summary>
     public class NumericTextBox : UserControl
     {
         readonly TextBox m_box = new TextBox();
+        readonly Label m_label = new Label { Dock = DockStyle.Top, Height = 15, Visible = false };
         double m_value;
         bool m_updating;
         BuiltinQuantity m_quantity;
@@ -195,11 +196,13 @@ namespace ABB.Robotics.RobotStudio.Stations.Forms
             m_box.Dock = DockStyle.Fill;
             m_box.TextChanged += (s, e) => OnTextEdited();
             Controls.Add(m_box);
+            Controls.Add(m_label);
             Height = m_box.PreferredHeight;
             ShowText();
         }
 
         public TextBox InnerTextBox => m_box;
+        public override string Text { get => m_label.Text; set { m_label.Text = value; m_label.Visible = !string.IsNullOrEmpty(value); } }
         public string LabelText { get; set; }
         public object ErrorProviderControl { get; set; }
         public double MaxValue { get; set; } = double.MaxValue;
@@ -526,8 +529,14 @@ namespace ABB.Robotics.RobotStudio.Stations.Forms
             Revalidate();
         }
 
-        /// <summary>Host side: the panel became the active tool.</summary>
-        public void RaiseActivate() { Activate?.Invoke(this, EventArgs.Empty); Revalidate(); m_validateTimer.Start(); }
+        /// <summary>Host side: the panel became the active tool; a panel that needs a selection is told of the current one.</summary>
+        public void RaiseActivate()
+        {
+            Activate?.Invoke(this, EventArgs.Empty);
+            if (NeedsSelection) SelectionChanged?.Invoke(this, EventArgs.Empty);
+            Revalidate();
+            m_validateTimer.Start();
+        }
 
         /// <summary>Host side: the panel stopped being the active tool.</summary>
         public void RaiseDeactivate() { m_validateTimer.Stop(); Deactivate?.Invoke(this, EventArgs.Empty); }
