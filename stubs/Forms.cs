@@ -536,8 +536,14 @@ namespace ABB.Robotics.RobotStudio.Stations.Forms
             Revalidate();
         }
 
-        /// <summary>Host side: the panel became the active tool.</summary>
-        public void RaiseActivate() { Activate?.Invoke(this, EventArgs.Empty); Revalidate(); m_validateTimer.Start(); }
+        /// <summary>Host side: the panel became the active tool; a panel that needs a selection is told of the current one.</summary>
+        public void RaiseActivate()
+        {
+            Activate?.Invoke(this, EventArgs.Empty);
+            if (NeedsSelection) SelectionChanged?.Invoke(this, EventArgs.Empty);
+            Revalidate();
+            m_validateTimer.Start();
+        }
 
         /// <summary>Host side: the panel stopped being the active tool.</summary>
         public void RaiseDeactivate() { m_validateTimer.Stop(); Deactivate?.Invoke(this, EventArgs.Empty); }
