@@ -306,11 +306,11 @@ namespace RobotStudio.UI.Modeling
 
 			ProjectObject parentObj = sel.Parent;
 
-			// Parent refers to the grandparent that has a transform, because the direct parent is
-			// a collection. When there is no such grandparent, the Parent frame gets no transform.
-			if (parentObj != null && parentObj.Parent is IHasTransform)
+			// Parent refers to the direct parent (the group or station that holds the object), which
+			// its Matrix is relative to. When it has no transform, the Parent frame gets none.
+			if (parentObj is IHasTransform)
 			{
-				IHasTransform parentTrf = parentObj.Parent as IHasTransform;
+				IHasTransform parentTrf = parentObj as IHasTransform;
 				parentRefCoordSys.Transform = parentTrf.Transform;
 				return;
 			}

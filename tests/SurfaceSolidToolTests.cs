@@ -555,6 +555,23 @@ namespace Modeling.Tests
         }
 
         [Fact]
+        public void LocalOriginParentFrameIsTheHoldingGroup()
+        {
+            var station = TestHost.NewStation();
+            var group = new GraphicComponentGroup { Name = "Group" };
+            station.GraphicComponents.Add(group);
+            group.Transform.Matrix = new Matrix4(V(1, 0, 0));
+            var child = AddPart(station, "Child", Body.CreateSolidSphere(V(0, 0, 0), 0.1), V(0, 0, 0));
+            group.GraphicComponents.Add(child);
+            child.Transform.Matrix = new Matrix4(V(0.2, 0, 0));
+            var tool = TestHost.Show<SetLocalPositionTool>();
+            Selection.SelectedObjects.Add(child);
+            F<ReferenceComboBox>(tool, "referenceCombo").SelectedIndex = 1;
+            Near(V(0.2, 0, 0), P(tool, "positionControl").Value);
+            tool.PressClose();
+        }
+
+        [Fact]
         public void LocalOriginOfAGroupKeepsItsChildrenAndOtherSelectionsDisableThePanel()
         {
             var station = TestHost.NewStation();
