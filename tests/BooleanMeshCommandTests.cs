@@ -20,19 +20,8 @@ namespace Modeling.Tests
     internal static partial class TestHost
     {
         /// <summary>A solid box between two corners (m), in its own frame.</summary>
-        public static Body Box(double x0, double y0, double z0, double x1, double y1, double z1)
-        {
-            var b = new Body(BodyType.Solid);
-            b.AddFace(new[] { V(x0, y0, z0), V(x0, y1, z0), V(x0, y1, z1), V(x0, y0, z1) }, V(-1, 0, 0));
-            b.AddFace(new[] { V(x1, y0, z0), V(x1, y1, z0), V(x1, y1, z1), V(x1, y0, z1) }, V(1, 0, 0));
-            b.AddFace(new[] { V(x0, y0, z0), V(x1, y0, z0), V(x1, y0, z1), V(x0, y0, z1) }, V(0, -1, 0));
-            b.AddFace(new[] { V(x0, y1, z0), V(x1, y1, z0), V(x1, y1, z1), V(x0, y1, z1) }, V(0, 1, 0));
-            b.AddFace(new[] { V(x0, y0, z0), V(x1, y0, z0), V(x1, y1, z0), V(x0, y1, z0) }, V(0, 0, -1));
-            b.AddFace(new[] { V(x0, y0, z1), V(x1, y0, z1), V(x1, y1, z1), V(x0, y1, z1) }, V(0, 0, 1));
-            return b;
-        }
-
-        public static Vector3 V(double x, double y, double z) => new Vector3(x, y, z);
+        public static Body Box(double x0, double y0, double z0, double x1, double y1, double z1) =>
+            Body.CreateSolidBox(new Matrix4(V(x0, y0, z0)), V(x1 - x0, y1 - y0, z1 - z0));
 
         public static Body Wire() { var b = new Body(BodyType.Wire); b.AddWire(new[] { V(0, 0, 0), V(0.1, 0, 0) }, false); return b; }
 
@@ -61,20 +50,6 @@ namespace Modeling.Tests
             return part;
         }
 
-        /// <summary>The world bounds (min, max) of a body's points.</summary>
-        public static (Vector3, Vector3) Bounds(Body body)
-        {
-            var pts = body.Points.Select(body.Transform.GlobalMatrix.MultiplyPoint).ToList();
-            return (V(pts.Min(p => p.x), pts.Min(p => p.y), pts.Min(p => p.z)), V(pts.Max(p => p.x), pts.Max(p => p.y), pts.Max(p => p.z)));
-        }
-
-        public static void AssertBounds(Body body, Vector3 lo, Vector3 hi)
-        {
-            var (min, max) = Bounds(body);
-            AssertNear(lo, min);
-            AssertNear(hi, max);
-        }
-
         /// <summary>Selects the object alone and pumps messages until the box's text changes (at most about a second).</summary>
         public static void Pick(Control box, ProjectObject obj)
         {
@@ -82,12 +57,6 @@ namespace Modeling.Tests
             Selection.SelectedObjects.Clear();
             Selection.SelectedObjects.Add(obj);
             for (int i = 0; i < 100 && box.Text == before; i++) { Application.DoEvents(); Thread.Sleep(10); }
-        }
-
-        public static void Select(params object[] objects)
-        {
-            Selection.SelectedObjects.Clear();
-            foreach (object o in objects) Selection.SelectedObjects.Add(o);
         }
 
         /// <summary>A new station with part P (a box), library part L (a box), group G and mesh-only part M; selects the named ones ("P.body" is P's body).</summary>

@@ -9,12 +9,12 @@ using ABB.Robotics.RobotStudio.Stations.Forms;
 using ABBInternal.GUISupport;
 using RobotStudio.UI.Modeling;
 using Xunit;
+using static Modeling.Tests.TestHost;
 
 namespace Modeling.Tests
 {
     public class CurveToolTests
     {
-        static Vector3 V(double x, double y, double z) => new Vector3(x, y, z);
 
         /// <summary>Adds a part holding one wire body (points in the body's frame, placed by the body matrix).</summary>
         static Part AddWirePart(Station station, string name, Vector3 bodyOffset, bool closed, params Vector3[] points)
@@ -30,10 +30,6 @@ namespace Modeling.Tests
 
         static Wire WireOf(Part part) => part.Bodies.Single().Wires.Single();
 
-        static void Select(params object[] objects)
-        {
-            foreach (object o in objects) Selection.SelectedObjects.Add(o);
-        }
 
         static void TypeValue(Control tool, string box, double value) =>
             TestHost.Find<NumericTextBox>(tool, box).InnerTextBox.Text = value.ToString(System.Globalization.CultureInfo.CurrentCulture);

@@ -10,6 +10,7 @@ using ABBInternal.GUISupport;
 using ABBInternal.StationLogic;
 using RobotStudio.UI.Modeling;
 using Xunit;
+using static Modeling.Tests.TestHost;
 
 namespace Modeling.Tests
 {
@@ -19,7 +20,6 @@ namespace Modeling.Tests
         static PositionControl P(Control tool, string name) => TestHost.Find<PositionControl>(tool, name);
         static NumericTextBox N(Control tool, string name) => TestHost.Find<NumericTextBox>(tool, name);
         static ObjectSelectionControl O(Control tool, string name) => TestHost.Find<ObjectSelectionControl>(tool, name);
-        static Vector3 V(double x, double y, double z) => new Vector3(x, y, z);
         static void Type(VectorControl control, double x, double y, double z) => TestHost.Type(control, x, y, z);
         static bool Logged(string text) => Logger.Messages.Any(m => m.Text == text);
 
@@ -38,16 +38,6 @@ namespace Modeling.Tests
         static Vector3[] AllWorld(Body body) => body.Points.Select(body.Transform.GlobalMatrix.MultiplyPoint).ToArray();
         static void Near(Vector3 expected, Vector3 actual) => TestHost.AssertNear(expected, actual);
         static void AllNear(Vector3[] expected, Vector3[] actual) => Assert.All(expected.Zip(actual, Tuple.Create), p => Near(p.Item1, p.Item2));
-
-        static void Bounds(Body body, Vector3 min, Vector3 max)
-        {
-            var points = AllWorld(body);
-            for (int i = 0; i < 3; i++)
-            {
-                Assert.Equal(min[i], points.Min(p => p[i]), 9);
-                Assert.Equal(max[i], points.Max(p => p[i]), 9);
-            }
-        }
 
         /// <summary>Clicks into a number box (its Enter handlers run) and types a value in display units.</summary>
         static void TypeInto(NumericTextBox box, double value)
@@ -272,7 +262,7 @@ namespace Modeling.Tests
 
             var body = Created(station).Bodies.Single();
             Assert.Equal(BodyType.Solid, body.BodyType);
-            Bounds(body, V(0.1, 0.1, 0), V(0.4, 0.3, 0.2));
+            AssertBounds(body, V(0.1, 0.1, 0), V(0.4, 0.3, 0.2));
             Assert.True(Logged(string.Format(ModelingToolResource.SOLID_CREATED, "Part_1")));
             tool.PressClose();
             Assert.Empty(station.TemporaryGraphics.Items);
@@ -291,7 +281,7 @@ namespace Modeling.Tests
 
             tool.PressCreate();
 
-            Bounds(Created(station).Bodies.Single(), V(-0.1, -0.1, 0.1), V(0.1, 0.1, 0.4));
+            AssertBounds(Created(station).Bodies.Single(), V(-0.1, -0.1, 0.1), V(0.1, 0.1, 0.4));
             Assert.True(Logged(string.Format(ModelingToolResource.SOLID_CREATED, "Part_1")));
             tool.PressClose();
         }
@@ -312,7 +302,7 @@ namespace Modeling.Tests
 
             var body = Created(station).Bodies.Single();
             Assert.Equal(0.05, body.Faces.Single().SphereRadius, 12);
-            Bounds(body, V(0.05, -0.05, -0.05), V(0.15, 0.05, 0.05));
+            AssertBounds(body, V(0.05, -0.05, -0.05), V(0.15, 0.05, 0.05));
             tool.PressClose();
         }
 
@@ -334,7 +324,7 @@ namespace Modeling.Tests
             var body = Created(station).Bodies.Single();
             Assert.Equal(BodyType.Solid, body.BodyType);
             Assert.Equal(6, body.Faces.Count);
-            Bounds(body, V(0, 0, 1), V(0.2, 0.1, 1.1));
+            AssertBounds(body, V(0, 0, 1), V(0.2, 0.1, 1.1));
             Assert.True(Logged(string.Format(ModelingToolResource.SOLID_CREATED, "Part_1")));
             tool.PressClose();
         }
@@ -357,7 +347,7 @@ namespace Modeling.Tests
 
             var body = Created(station).Bodies.Single();
             Assert.Equal(BodyType.Surface, body.BodyType);
-            Bounds(body, V(0, 0, 0), V(0.2, 0.3, 0.4));
+            AssertBounds(body, V(0, 0, 0), V(0.2, 0.3, 0.4));
             Assert.True(Logged(string.Format(ModelingToolResource.SURFACE_CREATED, "Part_1")));
             tool.PressClose();
         }
@@ -414,7 +404,7 @@ namespace Modeling.Tests
             if (valid)
             {
                 Vector3 a = V(0.05, 0.05, 0.05), b = a + V(dx, dy, dz) / 1000;
-                Bounds(Created(station).Bodies.Single(),
+                AssertBounds(Created(station).Bodies.Single(),
                     V(Math.Min(a.x, b.x), Math.Min(a.y, b.y), Math.Min(a.z, b.z)), V(Math.Max(a.x, b.x), Math.Max(a.y, b.y), Math.Max(a.z, b.z)));
             }
             else
@@ -457,7 +447,7 @@ namespace Modeling.Tests
             tool.PressCreate();
 
             if (expectedWidth > 0)
-                Bounds(Created(station).Bodies.Single(), V(0, 0, 0), V(length / 1000, expectedWidth, 0));
+                AssertBounds(Created(station).Bodies.Single(), V(0, 0, 0), V(length / 1000, expectedWidth, 0));
             else
                 Assert.Empty(station.GraphicComponents);
             tool.PressClose();

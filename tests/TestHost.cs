@@ -59,6 +59,28 @@ namespace Modeling.Tests
             return text;
         }
 
+        public static Vector3 V(double x, double y, double z) => new Vector3(x, y, z);
+
+        /// <summary>The world bounds (min, max) of a body's points.</summary>
+        public static (Vector3, Vector3) Bounds(Body body)
+        {
+            var pts = body.Points.Select(body.Transform.GlobalMatrix.MultiplyPoint).ToList();
+            return (V(pts.Min(p => p.x), pts.Min(p => p.y), pts.Min(p => p.z)), V(pts.Max(p => p.x), pts.Max(p => p.y), pts.Max(p => p.z)));
+        }
+
+        public static void AssertBounds(Body body, Vector3 lo, Vector3 hi)
+        {
+            var (min, max) = Bounds(body);
+            AssertNear(lo, min);
+            AssertNear(hi, max);
+        }
+
+        public static void Select(params object[] objects)
+        {
+            Selection.SelectedObjects.Clear();
+            foreach (object o in objects) Selection.SelectedObjects.Add(o);
+        }
+
         public static Vector3[] WorldPoints(Body body) =>
             body.Wires[0].Points.Select(p => body.Transform.GlobalMatrix.MultiplyPoint(p)).ToArray();
 
