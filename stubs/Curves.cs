@@ -31,7 +31,8 @@ namespace ABB.Robotics.RobotStudio.Stations
         const double MeetTolerance = 1e-6;
         const double SampleAngle = System.Math.PI / 18;
 
-        static Body WireBody(IEnumerable<Vector3> points, bool closed)
+        /// <summary>A wire body of one wire.</summary>
+        internal static Body WireBody(IEnumerable<Vector3> points, bool closed)
         {
             var body = new Body(BodyType.Wire);
             body.AddWire(points, closed);

@@ -300,23 +300,7 @@ namespace ABB.Robotics.RobotStudio.Stations
             face.Outline.SelectMany(p => face.Outline.Select(q => (p - q).Length())).DefaultIfEmpty(0).Max();
 
         /// <summary>A solid box between two corners, in world coordinates.</summary>
-        internal static Body Box(Vector3 lo, Vector3 hi)
-        {
-            var body = new Body(BodyType.Solid);
-            for (int i = 0; i < 3; i++)
-            {
-                int j = (i + 1) % 3, k = (i + 2) % 3;
-                for (int side = 0; side < 2; side++)
-                {
-                    var corners = new[] { new[] { lo[j], lo[k] }, new[] { hi[j], lo[k] }, new[] { hi[j], hi[k] }, new[] { lo[j], hi[k] } }
-                        .Select(c => { var p = new Vector3(); p[i] = side == 0 ? lo[i] : hi[i]; p[j] = c[0]; p[k] = c[1]; return p; });
-                    var normal = new Vector3();
-                    normal[i] = side == 0 ? -1 : 1;
-                    body.AddFace(corners, normal);
-                }
-            }
-            return body;
-        }
+        internal static Body Box(Vector3 lo, Vector3 hi) => Body.CreateSolidBox(new Matrix4(lo), hi - lo);
 
         /// <summary>A new body of the same type and name with the kept faces and all wires, their points and normals mapped.</summary>
         internal static Body Copy(Body body, Func<Vector3, Vector3> point, Func<Vector3, Vector3> vector, Func<Face, bool> keep)

@@ -108,14 +108,6 @@ namespace ABB.Robotics.RobotStudio.Stations
             return new[] { body };
         }
 
-        /// <summary>A wire body of one wire.</summary>
-        public static Body WireOf(IEnumerable<Vector3> points, bool closed)
-        {
-            var body = new Body(BodyType.Wire);
-            body.AddWire(points, closed);
-            return body;
-        }
-
         /// <summary>The planar faces of a body, outline and unit normal in world coordinates.</summary>
         public static List<Tuple<Vector3[], Vector3>> WorldFaces(Body body)
         {
@@ -232,14 +224,14 @@ namespace ABB.Robotics.RobotStudio.Stations
         }
 
         /// <summary>The face's outline as a closed wire, in the face body's frame.</summary>
-        public static Body CreateBorderAroundFace(Face face) => SolidShapes.WireOf(face.Outline, true);
+        public static Body CreateBorderAroundFace(Face face) => WireBody(face.Outline, true);
 
         /// <summary>An open wire through the (world) points, in the body's frame; null for fewer than two.</summary>
         public static Body CreateBorderFromPoints(Body body, Vector3[] points)
         {
             if (points.Length < 2) return null;
             Matrix4 toBody = body.Transform.GlobalMatrix.Inverse();
-            return SolidShapes.WireOf(points.Select(toBody.MultiplyPoint), false);
+            return WireBody(points.Select(toBody.MultiplyPoint), false);
         }
 
         /// <summary>
