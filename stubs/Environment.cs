@@ -3,10 +3,15 @@
 // Host-side members (what the host itself does; tests and the example use them):
 //   CommandBarButton.Execute()         raise UpdateCommandUI, then ExecuteCommand when enabled
 //   CommandBarButton.IsEnabled()       raise UpdateCommandUI and return Enabled
+//   CommandBarButton.GetDisabledReason()  raise TrackCommandBarControl and return the reason
+//   CommandBarButton.HasExecuteHandler / ToolControlManager.IsRegistered(id)   what is wired
 //   ToolControlManager.ShowTool(...)   show a tool panel in a window and activate it
 //   ToolControlManager.ActiveTool      the panel shown last
-//   DialogBox.Show(page) / DialogBox.LastResult   run a dialog page: OK calls ApplyAsync
+//   DialogBox.Pending / Ok() / Cancel()   answer the dialog page shown: OK calls ApplyAsync
 //   UIEnvironment.MainWindow           the main window (set by the host)
+//   ApiServices.Geometry               set where the CAD service is available
+//   Options.SetValue(...)              set an application option
+//   ProgressDialog.Shown, ShellTaskDialog.Messages   the recorded progress and message dialogs
 using System;
 using System.Collections.Generic;
 using System.Drawing;

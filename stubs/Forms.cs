@@ -4,6 +4,7 @@
 // Host-side members (what the host itself does to drive a panel; tests and the example use them):
 //   ToolControlBase.PressCreate() / PressApply() / PressClear() / PressClose()
 //   ToolControlBase.CreateButton / ApplyButton   the panel's own buttons (read Enabled)
+//   ToolControlBase.RaiseActivate() / RaiseDeactivate() / Revalidate()   activation and validation
 //   GraphicPicker.RaiseGraphicPick(obj, position) a pick in the graphics view
 //   TemporaryGraphicCollection.Items             the recorded temporary graphics
 using System;
@@ -131,15 +132,8 @@ namespace ABB.Robotics.RobotStudio.Stations.Forms
 
     public class RefCoordSys : Component
     {
-        RefCoordSysItem m_current;
         public List<RefCoordSysItem> Items { get; } = new List<RefCoordSysItem>();
-        public event EventHandler CurrentChanged;
-
-        public RefCoordSysItem Current
-        {
-            get => m_current;
-            set { m_current = value; CurrentChanged?.Invoke(this, EventArgs.Empty); }
-        }
+        public RefCoordSysItem Current { get; set; }
     }
 
     /// <summary>A drop-down list of the frames of a <see cref="RefCoordSys"/>; choosing one makes it current.</summary>
@@ -314,7 +308,6 @@ namespace ABB.Robotics.RobotStudio.Stations.Forms
     {
         /// <summary>Raised when a position is picked in the graphics view.</summary>
         public event EventHandler Pick;
-        public void RaisePick(Vector3 position) { Value = position; Pick?.Invoke(this, EventArgs.Empty); }
     }
 
     /// <summary>Euler angles (ZYX, radians) shown in degrees.</summary>
@@ -485,7 +478,6 @@ namespace ABB.Robotics.RobotStudio.Stations.Forms
         public event EventHandler Activate;
         public event EventHandler Deactivate;
         public event EventHandler SelectionChanged;
-        public event EventHandler Closed;
 
         protected virtual bool ValidateToolControl() => true;
 
@@ -561,7 +553,6 @@ namespace ABB.Robotics.RobotStudio.Stations.Forms
         public void PressClose()
         {
             RaiseDeactivate();
-            Closed?.Invoke(this, EventArgs.Empty);
             FindForm()?.Close();
         }
 

@@ -2,6 +2,8 @@
 // faces and transforms. Written for this project from the add-in's calls; the host is not available.
 // Host-side members (what the host itself does, used by tests and the example):
 //   Project.ActiveProject = new Station()   creates the active station.
+//   Logger.Messages                         the log
+//   Project.UndoContext.Steps / Cancelled   the undo steps opened and cancelled
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -50,27 +52,19 @@ namespace ABB.Robotics.RobotStudio
     /// <summary>Records the undo steps that the add-in opens, ends and cancels.</summary>
     public class UndoContext
     {
-        public int Depth { get; private set; }
         public List<string> Steps { get; } = new List<string>();
         public List<CancelUndoStepType> Cancelled { get; } = new List<CancelUndoStepType>();
 
         public void BeginUndoStep() => BeginUndoStep("");
-        public void BeginUndoStep(string name) { Depth++; Steps.Add(name ?? ""); }
+        public void BeginUndoStep(string name) => Steps.Add(name ?? "");
         public void AppendToUndoStep(string name) => BeginUndoStep(name);
-        public void EndUndoStep() { if (Depth > 0) Depth--; }
+        public void EndUndoStep() { }
         public void CancelUndoStep(CancelUndoStepType type) => Cancelled.Add(type);
     }
 
     public class Project : ProjectObject
     {
-        static Project s_active;
-        public static event EventHandler ActiveProjectChanged;
-
-        public static Project ActiveProject
-        {
-            get => s_active;
-            set { s_active = value; ActiveProjectChanged?.Invoke(null, EventArgs.Empty); }
-        }
+        public static Project ActiveProject { get; set; }
 
         public static UndoContext UndoContext { get; } = new UndoContext();
     }
@@ -384,7 +378,6 @@ namespace ABB.Robotics.RobotStudio.Stations
         public Vertex StartVertex { get; }
         public Vertex EndVertex { get; }
         public Vector3 MidPoint => (StartVertex.Position + EndVertex.Position) * 0.5;
-        public double Length => (EndVertex.Position - StartVertex.Position).Length();
 
         /// <summary>The unit direction from start to end; the same at every point of a straight edge.</summary>
         public Vector3 GetTangent(Vector3 point)
