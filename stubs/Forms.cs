@@ -81,7 +81,8 @@ namespace ABB.Robotics.RobotStudio.Stations.Forms
 
         public TemporaryGraphic DrawLine(Vector3 p1, Vector3 p2, double width, Color color) => Add("Line", color, width, p1, p2);
         public TemporaryGraphic DrawMarker(Vector3 p, double size, double width, bool fixedSize, Color color) => Add("Marker", color, size, p);
-        public TemporaryGraphic DrawArrow(Vector3 from, Vector3 to, double size, double width, Color color) => Add("Arrow", color, size, from, to);
+        /// <summary>Records an arrow: Points[0] is its head, Points[1] its tail.</summary>
+        public TemporaryGraphic DrawArrow(Vector3 head, Vector3 tail, double size, double width, Color color) => Add("Arrow", color, size, head, tail);
         public TemporaryGraphic DrawCircle(Matrix4 frame, double radius, double width, Color color) =>
             Add("Circle", color, radius, frame.Translation);
     }
@@ -378,10 +379,11 @@ namespace ABB.Robotics.RobotStudio.Stations.Forms
             }
         }
 
+        /// <summary>The object is taken once the selection event is done, after the panel's own handlers of it.</summary>
         void OnSelectionAdded(object sender, SelectionEventArgs e)
         {
             if (!ReadOnly && Enabled && ContainsFocus && IsValid(e.Object))
-                SelectedObject = (ProjectObject)e.Object;
+                BeginInvoke((Action)(() => SelectedObject = (ProjectObject)e.Object));
         }
 
         protected override void Dispose(bool disposing)

@@ -337,9 +337,11 @@ namespace Modeling.Tests
             var tool = TestHost.Show<CurveSplit>();
             Assert.False(tool.ApplyButton.Enabled);
 
+            var selector = TestHost.Find<ObjectSelectionControl>(tool, "curveSelector");
+            selector.Controls[1].Focus();
             GraphicPicker.RaiseGraphicPick(wire, V(0.03, 0.001, 0));
             Selection.SelectedObjects.Add(wire, SelectionReason.GraphicView);
-            TestHost.Find<ObjectSelectionControl>(tool, "curveSelector").SelectedObject = wire;
+            for (int i = 0; i < 100 && selector.SelectedObject == null; i++) Application.DoEvents();
             tool.PressApply();
 
             Assert.Equal(2, part.Bodies.Count);
@@ -390,7 +392,11 @@ namespace Modeling.Tests
 
             Assert.Equal(created ? 1 : 0, station.GraphicComponents.Count);
             if (created)
-                Assert.Equal((int)vertices, World((Part)station.GraphicComponents[0]).Length);
+            {
+                var points = World((Part)station.GraphicComponents[0]);
+                Assert.Equal((int)vertices, points.Length);
+                Assert.All(points, p => Assert.Equal(0.05, p.z, 9)); // in the centre's plane
+            }
             tool.PressClose();
         }
 
