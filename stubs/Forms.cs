@@ -307,8 +307,23 @@ namespace ABB.Robotics.RobotStudio.Stations.Forms
 
     public class PositionControl : VectorControl
     {
-        /// <summary>Raised when a position is picked in the graphics view.</summary>
+        public PositionControl() { GraphicPicker.GraphicPick += OnGraphicPick; }
+
+        /// <summary>Raised when a position is picked in the graphics view while the control has focus.</summary>
         public event EventHandler Pick;
+
+        void OnGraphicPick(object sender, GraphicPickEventArgs e)
+        {
+            if (!Enabled || ReadOnly || !ContainsFocus) return;
+            Value = e.PickedPosition;
+            Pick?.Invoke(this, EventArgs.Empty);
+        }
+
+        protected override void Dispose(bool disposing)
+        {
+            GraphicPicker.GraphicPick -= OnGraphicPick;
+            base.Dispose(disposing);
+        }
     }
 
     /// <summary>Euler angles (ZYX, radians) shown in degrees.</summary>

@@ -497,12 +497,13 @@ namespace Modeling.Tests
             Assert.False(ok.Enabled);
             Assert.False(await DialogBox.Ok());
             TestHost.Find<CheckBox>(page, "checkBoxFine").Checked = true;
+            TestHost.Find<CheckBox>(page, "checkBoxCoarse").Checked = true;
             TestHost.Find<CheckBox>(page, "checkBoxSurfaceModel").Checked = true;
             Assert.True(ok.Enabled);
 
             Assert.True(await DialogBox.Ok());
 
-            Assert.Equal(DetailLevels.Fine, part.Mesh.GetInfo().DetailLevels);
+            Assert.Equal(DetailLevels.Coarse | DetailLevels.Fine, part.Mesh.GetInfo().DetailLevels);
             Assert.True(part.Mesh.SurfaceModel);
             Assert.Equal(1.0, ProgressDialog.Shown.Last().Progress);
             Assert.True(ProgressDialog.Shown.Last().Closed);

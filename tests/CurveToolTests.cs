@@ -45,13 +45,21 @@ namespace Modeling.Tests
         }
 
         /// <summary>
-        /// Selects the list's "Add New" row, types the point (mm) and adds it with the button, or with Enter.
+        /// Selects the list's "Add New" row, types the point (mm) and adds it with the button, or with Enter,
+        /// or picks it in the view while the position has focus.
         /// (On Windows the row stays selected after an insert; Mono's list box moves the selection to the new row.)
         /// </summary>
-        static void AddSplinePoint(Create2DSplineTool tool, double x, double y, double z, bool enter = false)
+        static void AddSplinePoint(Create2DSplineTool tool, double x, double y, double z, bool enter = false, bool pick = false)
         {
             var list = TestHost.Find<ListBox>(tool, "listBox1");
             list.SelectedIndex = list.Items.Count - 1;
+            if (pick)
+            {
+                TestHost.Find<PositionControl>(tool, "positionControl1")[0].InnerTextBox.Focus();
+                Application.DoEvents();
+                GraphicPicker.RaiseGraphicPick(null, V(x, y, z) / 1000);
+                return;
+            }
             Type3(tool, "positionControl1", x, y, z);
             if (!enter)
             {
@@ -188,7 +196,7 @@ namespace Modeling.Tests
             Assert.False(tool.CreateButton.Enabled);
             AddSplinePoint(tool, 1010, 5, 0, enter: true);
             AddSplinePoint(tool, 1, 2, 3);
-            AddSplinePoint(tool, 1020, 0, 0);
+            AddSplinePoint(tool, 1020, 0, 0, pick: true);
             list.SelectedIndex = 2;
             Assert.Equal(ModelingToolResource.TOOLCONTROL_MODIFYBUTTON, TestHost.Find<Button>(tool, "addCoordinatesButton").Text);
             PressKey(list, Keys.Delete);

@@ -277,7 +277,9 @@ namespace Modeling.Tests
             TypeInto(N(tool, "numericTextBoxCenterToCornerPoint"), 100);
             TypeInto(N(tool, "numericTextBoxHeight"), 300);
             Assert.Equal(0.1 * Math.Cos(Math.PI / 4), N(tool, "numericTextBoxCenterToSide").Value, 12);
-            Assert.Equal("Pyramid", station.TemporaryGraphics.Items.Single().Kind);
+            var preview = station.TemporaryGraphics.Items.Single();
+            Assert.Equal("Pyramid", preview.Kind);
+            Assert.Equal(0.1, (preview.Points[0] - V(0, 0, 0.1)).Length(), 9); // the base's corner
 
             tool.PressCreate();
 
@@ -290,19 +292,21 @@ namespace Modeling.Tests
         public void SphereFromCentreAndDiameter()
         {
             var station = TestHost.NewStation();
+            station.UCS = new Transform(null) { Matrix = new Matrix4(V(0, 0, 1)) };
             var tool = TestHost.Show<Create3DSphere>();
+            F<ReferenceComboBox>(tool, "referenceComboBox").SelectedIndex = 1; // UCS
             Type(P(tool, "positionControlCenterPoint"), 100, 0, 0);
             TypeInto(N(tool, "numericTextBoxDiameter"), 100);
             Assert.Equal(0.05, N(tool, "numericTextBoxRadius").Value, 12);
             var preview = station.TemporaryGraphics.Items.Single();
             Assert.Equal(0.05, preview.Size, 12);
-            Near(V(0.1, 0, 0), preview.Points[0]);
+            Near(V(0.1, 0, 1), preview.Points[0]);
 
             tool.PressCreate();
 
             var body = Created(station).Bodies.Single();
             Assert.Equal(0.05, body.Faces.Single().SphereRadius, 12);
-            AssertBounds(body, V(0.05, -0.05, -0.05), V(0.15, 0.05, 0.05));
+            AssertBounds(body, V(0.05, -0.05, 0.95), V(0.15, 0.05, 1.05));
             tool.PressClose();
         }
 
@@ -473,7 +477,7 @@ namespace Modeling.Tests
         {
             var station = TestHost.NewStation();
             var a = AddPart(station, "A", Body.CreateSolidBox(Matrix4.Identity, V(0.1, 0.1, 0.1)), V(0, 0, 0));
-            var b = AddPart(station, "B", Body.CreateSolidSphere(V(0, 0, 0), 0.05), V(1, 0, 0));
+            var b = AddPart(station, "B", Body.CreateSolidBox(Matrix4.Identity, V(0.1, 0.1, 0.1)), V(1, 0, 0));
             var empty = new Part { Name = "Empty" };
             station.GraphicComponents.Add(empty);
             var tool = TestHost.Show<Create2DBorder2Bodies>();
