@@ -363,7 +363,7 @@ namespace ABBInternal.GUISupport
             Selection.SelectedObjects.ObjectAdded += OnSelectionAdded;
         }
 
-        public new ABBInternal.GUISupport.SelectedObjectCollection SelectedObjects { get; }
+        public ABBInternal.GUISupport.SelectedObjectCollection SelectedObjects { get; }
         public event EventHandler SelectedObjectsChanged;
 
         public void AddTypeFilter<T>() { if (!m_types.Contains(typeof(T))) m_types.Add(typeof(T)); }
