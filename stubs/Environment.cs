@@ -151,7 +151,7 @@ namespace ABB.Robotics.RobotStudio.Environment
         {
             if (ActiveTool != null && !ActiveTool.IsDisposed) ActiveTool.PressClose();
             var tool = (ToolControlBase)Activator.CreateInstance(type);
-            var window = new Form { Text = tool.Caption ?? id ?? type.Name, AutoScroll = true };
+            var window = new Form { Text = string.IsNullOrEmpty(tool.Text) ? id : tool.Text, AutoScroll = true };
             window.ClientSize = new Size(System.Math.Max(tool.Width, 260), tool.Height + 40);
             tool.Dock = DockStyle.Fill;
             window.Controls.Add(tool);

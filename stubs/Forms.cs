@@ -480,7 +480,6 @@ namespace ABB.Robotics.RobotStudio.Stations.Forms
         /// <summary>The station's selection (the same collection as Selection.SelectedObjects).</summary>
         public Selection Selection => Selection.SelectedObjects;
 
-        public string Caption { get; set; }
         public bool AppendSelectionNameToCaption { get; set; } = true;
         public bool NeedsSelection { get; set; }
         public bool SupportsSelectionChange { get; set; }

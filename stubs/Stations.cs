@@ -213,7 +213,6 @@ namespace ABB.Robotics.RobotStudio.Stations
             if (gc.Parent is IHasGraphicComponents old) old.GraphicComponents.Remove(gc);
             m_items.Add(gc);
             gc.Parent = m_owner;
-            if (m_owner is Station st) st.NameComponents(gc);
             ProjectObject.OnChanged(gc, ProjectObjectChangeType.Added);
         }
 
@@ -258,8 +257,6 @@ namespace ABB.Robotics.RobotStudio.Stations
         }
 
         public event EventHandler UCSChanged;
-
-        internal void NameComponents(GraphicComponent gc) { }
     }
 
     public abstract class GraphicComponent : ProjectObject, IHasTransform
