@@ -195,6 +195,7 @@ namespace RobotStudio.UI.Modeling
 				if(iSelectedIndex == listBox1.Items.Count - 1)
 				{
 					listBox1.Items.Insert(iSelectedIndex, new ListBoxObject(v.x, v.y, v.z, iSelectedIndex + 1));
+					listBox1.SelectedIndex = listBox1.Items.Count - 1;
 					positionControl1.SetFocus();
 					
 					listBox1.TopIndex = (iSelectedIndex - 2) < 0 ? 0 : (iSelectedIndex - 2);

@@ -208,6 +208,7 @@ namespace RobotStudio.UI.Modeling
 			if (selectedIndex == listBox1.Items.Count - 1)
 			{
 				listBox1.Items.Insert(selectedIndex, new ListBoxObject(value.x, value.y, value.z));
+				listBox1.SelectedIndex = listBox1.Items.Count - 1;
 				positionControl1.SetFocus();
 				listBox1.TopIndex = ((selectedIndex - 2 >= 0) ? (selectedIndex - 2) : 0);
 			}

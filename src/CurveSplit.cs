@@ -113,6 +113,7 @@ namespace RobotStudio.UI.Modeling
             // The original body is removed only after its replacements are in the part; the part
             // itself is never removed.
             CurveSupport.DeleteWireBodies(new[] {_wire}, false);
+            curveSelector.SelectedObject = null;
         }
 
         protected override void Dispose(bool disposing)

@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Drawing;
+using System.Linq;
 using System.Windows.Forms;
 using ABB.Robotics.RobotStudio;
 using ABB.Robotics.RobotStudio.Environment;
@@ -171,7 +172,7 @@ namespace RobotStudio.UI.Modeling
 
         /// <summary>
         /// A selected part contributes all its bodies. A body selected along with its part appears
-        /// twice.
+        /// once.
         /// </summary>
         List<Body> GetBodies()
         {
@@ -182,7 +183,7 @@ namespace RobotStudio.UI.Modeling
                 else if (i is Part)
                     foreach (var j in ((Part)i).Bodies)
                         bodies.Add(j);
-            return bodies;
+            return bodies.Distinct().ToList();
         }
     }
 }

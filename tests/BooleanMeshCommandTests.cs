@@ -318,7 +318,7 @@ namespace Modeling.Tests
             var part = TestHost.AddPart(station, "P", body);
             var tool = TestHost.Show<DefeatureTool>();
             Assert.False(tool.ApplyButton.Enabled);
-            TestHost.Select(part);
+            TestHost.Select(part, body); // the body counts once
             Assert.True(tool.ApplyButton.Enabled);
             TestHost.Find<NumericTextBox>(tool, "numericTextBoxBlends").InnerTextBox.Text = "8";
             TestHost.Find<NumericTextBox>(tool, "numericTextBoxChamfers").InnerTextBox.Text = "0";

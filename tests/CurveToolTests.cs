@@ -45,14 +45,11 @@ namespace Modeling.Tests
         }
 
         /// <summary>
-        /// Selects the list's "Add New" row, types the point (mm) and adds it with the button, or with Enter,
-        /// or picks it in the view while the position has focus.
-        /// (On Windows the row stays selected after an insert; Mono's list box moves the selection to the new row.)
+        /// Types the point (mm) and adds it with the button, or with Enter, or picks it in the view while
+        /// the position has focus.
         /// </summary>
         static void AddSplinePoint(Create2DSplineTool tool, double x, double y, double z, bool enter = false, bool pick = false)
         {
-            var list = TestHost.Find<ListBox>(tool, "listBox1");
-            list.SelectedIndex = list.Items.Count - 1;
             if (pick)
             {
                 TestHost.Find<PositionControl>(tool, "positionControl1")[0].InnerTextBox.Focus();
@@ -333,6 +330,7 @@ namespace Modeling.Tests
             Assert.Equal(2, part.Bodies.Count);
             AssertPoints(new[] { V(0, 0.2, 0), V(0.04, 0.2, 0) }, TestHost.WorldPoints(part.Bodies[0]));
             AssertPoints(new[] { V(0.04, 0.2, 0), V(0.1, 0.2, 0), V(0.1, 0.3, 0) }, TestHost.WorldPoints(part.Bodies[1]));
+            Assert.False(tool.ApplyButton.Enabled); // the removed wire is let go
             tool.PressClose();
         }
 

@@ -179,12 +179,10 @@ namespace Modeling.Tests
             Assert.False(tool.CreateButton.Enabled);
             Type(position, 0, 0, 1000);
             add.PerformClick();
-            var list = F<ListBox>(tool, "listBox1");
-            list.SelectedIndex = list.Items.Count - 1;
             Assert.Equal("Add", add.Text);
             Type(position, 200, 100, 1000);
             add.PerformClick();
-            Assert.Equal(3, list.Items.Count);
+            Assert.Equal(3, F<ListBox>(tool, "listBox1").Items.Count);
             Pump(() => tool.CreateButton.Enabled);
             Assert.True(tool.CreateButton.Enabled);
 
