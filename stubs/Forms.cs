@@ -549,9 +549,38 @@ namespace ABB.Robotics.RobotStudio.Stations.Forms
         {
             Activate?.Invoke(this, EventArgs.Empty);
             if (NeedsSelection) SelectionChanged?.Invoke(this, EventArgs.Empty);
+            if (m_shownValues == null) RememberShownValues(this, m_shownValues = new List<Action>());
             Revalidate();
             m_validateTimer.Start();
         }
+
+        /// <summary>What Clear puts back: the boxes and object selectors as the panel was shown.</summary>
+        List<Action> m_shownValues;
+
+        static void RememberShownValues(Control parent, List<Action> putBack)
+        {
+            foreach (Control c in parent.Controls)
+            {
+                if (c is NumericTextBox nb) { double value = nb.Value; putBack.Add(() => nb.Value = value); }
+                else if (c is ObjectSelectionControl os) { var o = os.SelectedObject; putBack.Add(() => os.SelectedObject = Gone(o) ? null : o); }
+                else if (c is ABBInternal.GUISupport.MultiObjectSelectionControl ms)
+                {
+                    var objects = ms.SelectedObjects.ToList();
+                    putBack.Add(() => { ms.Clear(); foreach (var o in objects.Where(o => !Gone(o))) ms.SelectedObjects.Add(o); });
+                }
+                else if (c is TextBox tb)
+                {
+                    string text = tb.Text;
+                    object tag = tb.Tag;
+                    putBack.Add(() => { tb.Tag = Gone(tag) ? null : tag; tb.Text = Gone(tag) ? "" : text; });
+                }
+                else RememberShownValues(c, putBack);
+            }
+        }
+
+        /// <summary>An object that has left the station since the panel was shown is not put back.</summary>
+        static bool Gone(object o) =>
+            o is ProjectObject po && ((po as Wire)?.Body ?? (po as Face)?.Body ?? po).ContainingProject == null;
 
         /// <summary>Host side: the panel stopped being the active tool.</summary>
         public void RaiseDeactivate() { m_validateTimer.Stop(); Deactivate?.Invoke(this, EventArgs.Empty); }
@@ -564,7 +593,13 @@ namespace ABB.Robotics.RobotStudio.Stations.Forms
         }
 
         public void PressApply() => PressCreate();
-        public void PressClear() { Clear?.Invoke(this, EventArgs.Empty); Revalidate(); }
+        /// <summary>Host side: Clear puts the boxes and object selectors back as they were shown, then raises Clear.</summary>
+        public void PressClear()
+        {
+            m_shownValues?.ForEach(putBack => putBack());
+            Clear?.Invoke(this, EventArgs.Empty);
+            Revalidate();
+        }
 
         public void PressClose()
         {

@@ -471,6 +471,28 @@ namespace Modeling.Tests
         }
 
         [Fact]
+        public void ClearPutsTheBoxesAndTheFaceBackAsThePanelWasShown()
+        {
+            var station = TestHost.NewStation();
+            var plate = AddPart(station, "Plate", Body.CreateSurfaceRectangle(Matrix4.Identity, 0.4, 0.4), V(0, 0, 0.5));
+            var tool = TestHost.Show<Create2DLineFromNormalTool>();
+            var (face, position, length) = (O(tool, "objectSelectionControl1"), P(tool, "positionControl1"), N(tool, "numericTextBox1"));
+            var (shownPosition, shownLength) = (position.Value, length.Value);
+            face.SelectedObject = plate.Bodies[0].Faces[0];
+            Type(position, 100, 50, 0);
+            TypeInto(length, 200);
+            Assert.True(tool.CreateButton.Enabled);
+
+            tool.PressClear();
+
+            Assert.Null(face.SelectedObject);
+            Near(shownPosition, position.Value);
+            Assert.Equal(shownLength, length.Value);
+            Assert.False(tool.CreateButton.Enabled);
+            tool.PressClose();
+        }
+
+        [Fact]
         public void BordersBetweenBodiesThatDoNotMeetOrAnEmptyPart()
         {
             var station = TestHost.NewStation();
