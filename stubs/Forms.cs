@@ -177,7 +177,10 @@ namespace ABB.Robotics.RobotStudio.Stations.Forms
         }
     }
 
-    /// <summary>A labelled number box: the value is SI, the text shows it in display units; Text is the label above the box.</summary>
+    /// <summary>
+    /// A labelled number box: the value is SI, the text shows it in display units, where MinValue and
+    /// MaxValue also apply; Text is the label above the box.
+    /// </summary>
     public class NumericTextBox : UserControl
     {
         readonly TextBox m_box = new TextBox();
@@ -241,7 +244,9 @@ namespace ABB.Robotics.RobotStudio.Stations.Forms
         void OnTextEdited()
         {
             if (m_updating) return;
-            if (double.TryParse(m_box.Text, NumberStyles.Float, CultureInfo.CurrentCulture, out double shown))
+            // A value outside MinValue..MaxValue (in the units shown) is not taken.
+            if (double.TryParse(m_box.Text, NumberStyles.Float, CultureInfo.CurrentCulture, out double shown)
+                && shown >= MinValue && shown <= MaxValue)
             {
                 UserEdited = true;
                 m_value = MeasuringUnit.For(m_quantity).ConvertFromDisplayToSI(shown);

@@ -79,7 +79,11 @@ namespace Modeling.Tests
                 Assert.Equal(new[] { "3", "Six (6)" }, TestHost.ItemTexts(fingers));
                 fingers.SelectedIndex = 1;
                 jaw.SelectedItem = "Centric";
-                dialog.Controls.OfType<NumericTextBox>().Single().InnerTextBox.Text = "50";
+                var stroke = dialog.Controls.OfType<NumericTextBox>().Single().InnerTextBox;
+                string before = dialog.Replacements["Stroke"];
+                stroke.Text = "5"; // below min='15' (mm): not taken
+                Assert.Equal(before, dialog.Replacements["Stroke"]);
+                stroke.Text = "50";
 
                 Assert.Equal(new[] { Path.Combine("/Libraries/PickGripper", "Centric/Gripper_L_6F.rslib"),
                     Path.Combine("/Libraries/PickGripper", "Centric/Flange_L.rslib") }, dialog.FilePaths);
