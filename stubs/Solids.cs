@@ -76,34 +76,39 @@ namespace ABB.Robotics.RobotStudio.Stations
         }
 
         /// <summary>
-        /// The (world) profile swept along the direction, or the path's start-to-end: a side face per edge,
-        /// plus both caps for a solid of a closed profile; nothing to sweep along throws.
+        /// The (world) profile moved along the direction, or along the path's points in order (back to
+        /// the first where the path is closed): a side face per profile edge and step, plus end caps for
+        /// a solid of a closed profile along an open path; nothing to sweep along throws.
         /// </summary>
         public static Body[] Sweep(Vector3[] profile, bool closed, Vector3 direction, Wire path, SweepOptions options)
         {
+            var offsets = new List<Vector3> { new Vector3(0, 0, 0), direction };
             if (path != null)
             {
                 Matrix4 m = path.Body.Transform.GlobalMatrix;
-                direction = m.MultiplyPoint(path.EndVertex.Position) - m.MultiplyPoint(path.StartVertex.Position);
+                var points = path.Points.Select(m.MultiplyPoint).ToList();
+                if (path.Closed) points.Add(points[0]);
+                offsets = points.Select(p => p - points[0]).ToList();
             }
-            if (direction.Length() < 1e-9)
+            var steps = Enumerable.Range(1, offsets.Count - 1).Select(k => Tuple.Create(offsets[k - 1], offsets[k]))
+                .Where(s => (s.Item2 - s.Item1).Length() >= 1e-9).ToList();
+            if (steps.Count == 0)
                 throw new GeoException("Nothing to sweep along.");
             bool solid = options.MakeSolid && closed;
             var body = new Body(solid ? BodyType.Solid : BodyType.Surface);
-            Vector3[] top = profile.Select(p => p + direction).ToArray();
             int edges = closed ? profile.Length : profile.Length - 1;
-            for (int i = 0; i < edges; i++)
+            foreach (var step in steps)
+                for (int i = 0; i < edges; i++)
+                {
+                    int j = (i + 1) % profile.Length;
+                    Vector3[] quad = { profile[i] + step.Item1, profile[j] + step.Item1, profile[j] + step.Item2, profile[i] + step.Item2 };
+                    body.AddFace(quad, Normal(quad));
+                }
+            if (solid && !(path?.Closed ?? false))
             {
-                int j = (i + 1) % profile.Length;
-                Vector3[] quad = { profile[i], profile[j], top[j], top[i] };
-                body.AddFace(quad, Normal(quad));
-            }
-            if (solid)
-            {
-                Vector3 n = Normal(profile);
-                if (n.Dot(direction) > 0) n = -n;
-                body.AddFace(profile, n);
-                body.AddFace(top, -n);
+                Vector3 n = Normal(profile), first = steps[0].Item2 - steps[0].Item1, last = steps.Last().Item2 - steps.Last().Item1;
+                body.AddFace(profile, n.Dot(first) > 0 ? -n : n);
+                body.AddFace(profile.Select(p => p + steps.Last().Item2), n.Dot(last) > 0 ? n : -n);
             }
             return new[] { body };
         }
@@ -266,14 +271,14 @@ namespace ABB.Robotics.RobotStudio.Stations
             return result.Wires.Count > 0 ? result : null;
         }
 
-        /// <summary>The face swept along the vector (or the path's start-to-end): sides, plus both caps when solid.</summary>
+        /// <summary>The face swept along the vector (or the path): sides, plus end caps when solid.</summary>
         public static Body[] Extrude(Face face, Vector3 direction, Wire path, SweepOptions options)
         {
             Matrix4 m = face.Body.Transform.GlobalMatrix;
             return SolidShapes.Sweep(face.Outline.Select(m.MultiplyPoint).ToArray(), true, direction, path, options);
         }
 
-        /// <summary>The wire swept along the vector (or the path's start-to-end); caps only where the wire is closed.</summary>
+        /// <summary>The wire swept along the vector (or the path); caps only where the wire is closed.</summary>
         public static Body[] Extrude(Wire wire, Vector3 direction, Wire path, SweepOptions options)
         {
             Matrix4 m = wire.Body.Transform.GlobalMatrix;

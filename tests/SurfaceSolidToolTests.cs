@@ -8,6 +8,8 @@ using ABB.Robotics.RobotStudio.Stations;
 using ABB.Robotics.RobotStudio.Stations.Forms;
 using ABBInternal.GUISupport;
 using ABBInternal.StationLogic;
+using ABB.Robotics.RobotStudio.Environment;
+using RobotStudio.API.Internal;
 using RobotStudio.UI.Modeling;
 using Xunit;
 using static Modeling.Tests.TestHost;
@@ -51,6 +53,15 @@ namespace Modeling.Tests
         {
             var end = DateTime.Now.AddSeconds(3);
             while (!done() && DateTime.Now < end) { Application.DoEvents(); System.Threading.Thread.Sleep(10); }
+        }
+
+        /// <summary>Starts the extrude panel through its command, wired by Setup, with the CAD service available.</summary>
+        static ExtrudeSurfaceTool ExecuteExtrude(string commandId)
+        {
+            ApiServices.Geometry = new object();
+            try { TestHost.ToolCommand(commandId, typeof(ExtrudeSurfaceTool)).Execute(); }
+            finally { ApiServices.Geometry = null; }
+            return Assert.IsType<ExtrudeSurfaceTool>(ToolControlManager.ActiveTool);
         }
 
         // ---- one test per job ----
@@ -314,8 +325,7 @@ namespace Modeling.Tests
             var station = TestHost.NewStation();
             var plate = AddPart(station, "Plate", Body.CreateSurfaceRectangle(Matrix4.Identity, 0.2, 0.1), V(0, 0, 1));
             Selection.SelectedObjects.Add(plate.Bodies[0].Faces[0]);
-            Setup.m_lastCmdId = "ExtrudeSurface";
-            var tool = TestHost.Show<ExtrudeSurfaceTool>("ExtrudeSurface");
+            var tool = ExecuteExtrude("ExtrudeSurface");
             Assert.Equal(SelectionModes.Items, SelectionModeHelper.Current);
             Type(P(tool, "positionControl1"), 0, 0, 0);
             Type(P(tool, "positionControl2"), 0, 0, 100);
@@ -336,9 +346,8 @@ namespace Modeling.Tests
         {
             var station = TestHost.NewStation();
             var profile = AddPart(station, "Profile", Body.CreateLine(V(0, 0, 0), V(0.2, 0, 0)), V(0, 0, 0));
-            var path = AddPart(station, "Path", Body.CreateLine(V(0, 0, 0), V(0, 0.3, 0.4)), V(5, 0, 0));
-            Setup.m_lastCmdId = "ExtrudeWire";
-            var tool = TestHost.Show<ExtrudeSurfaceTool>("ExtrudeWire");
+            var path = AddPart(station, "Path", Body.CreateSpline(new[] { V(0, 0, 0), V(0, 0.3, 0.4), V(0, 0.6, 0) }, 3), V(5, 0, 0));
+            var tool = ExecuteExtrude("ExtrudeWire");
             Assert.Equal(SelectionModes.ItemLocalEdges, SelectionModeHelper.Current);
             O(tool, "objectSelectionControl1").SelectedObject = profile.Bodies[0].Wires[0];
             F<RadioButton>(tool, "radioButton3").Checked = true;
@@ -349,7 +358,7 @@ namespace Modeling.Tests
 
             var body = Created(station).Bodies.Single();
             Assert.Equal(BodyType.Surface, body.BodyType);
-            AssertBounds(body, V(0, 0, 0), V(0.2, 0.3, 0.4));
+            AssertBounds(body, V(0, 0, 0), V(0.2, 0.6, 0.4)); // up to the path's corner and down again
             Assert.True(Logged(string.Format(ModelingToolResource.SURFACE_CREATED, "Part_1")));
             tool.PressClose();
         }
@@ -519,9 +528,7 @@ namespace Modeling.Tests
         {
             var station = TestHost.NewStation();
             var profile = AddPart(station, "Profile", Body.CreateLine(V(0, 0, 0), V(0.2, 0, 0)), V(0, 0, 0));
-            var ring = new Body(BodyType.Wire);
-            ring.AddWire(new[] { V(0, 0, 0), V(0, 0.1, 0), V(0, 0.1, 0.1) }, true);
-            AddPart(station, "Ring", ring, V(0, 0, 0));
+            var point = AddPart(station, "Point", Body.CreateLine(V(0, 0.1, 0), V(0, 0.1, 0)), V(0, 0, 0));
             var tool = TestHost.Show<ExtrudeSurfaceTool>();
             Wire wire = profile.Bodies[0].Wires[0];
             O(tool, "objectSelectionControl1").SelectedObject = wire;
@@ -532,7 +539,7 @@ namespace Modeling.Tests
             var path = O(tool, "objectSelectionControl2");
             path.SelectedObject = wire;
             Assert.False(tool.ApplyButton.Enabled);
-            path.SelectedObject = ring.Wires[0];
+            path.SelectedObject = point.Bodies[0].Wires[0];
             Assert.True(tool.ApplyButton.Enabled);
             int dialogs = ShellTaskDialog.Messages.Count, cancelled = Project.UndoContext.Cancelled.Count;
 
