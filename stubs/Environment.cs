@@ -7,11 +7,11 @@
 //   CommandBarButton.HasExecuteHandler / ToolControlManager.IsRegistered(id)   what is wired
 //   ToolControlManager.ShowTool(...)   show a tool panel in a window and activate it
 //   ToolControlManager.ActiveTool      the panel shown last
-//   DialogBox.Pending / Ok() / Cancel()   answer the dialog page shown: OK calls ApplyAsync
+//   DialogBox.Pending / Window / Ok() / Cancel()   the dialog page shown and its window; OK calls ApplyAsync
 //   UIEnvironment.MainWindow           the main window (set by the host)
 //   ApiServices.Geometry               set where the CAD service is available
 //   Options.SetValue(...)              set an application option
-//   ProgressDialog.Shown, ShellTaskDialog.Messages   the recorded progress and message dialogs
+//   ProgressDialog.Shown (State, Progress, Closed), ShellTaskDialog.Messages   the recorded progress and message dialogs
 using System;
 using System.Collections.Generic;
 using System.Drawing;
@@ -256,7 +256,7 @@ namespace ABBInternal.StationLogic
     public static class ObjectServices
     {
         /// <summary>True where the object is a library component itself.</summary>
-        public static bool IsLibrary(object obj) => obj is GraphicComponent gc && gc.Library != null;
+        static bool IsLibrary(object obj) => obj is GraphicComponent gc && gc.Library != null;
 
         /// <summary>True where an ancestor of the object (not the object itself) is a library component.</summary>
         public static bool IsLibraryChild(object obj)

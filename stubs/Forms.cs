@@ -6,7 +6,7 @@
 //   ToolControlBase.CreateButton / ApplyButton   the panel's own buttons (read Enabled)
 //   ToolControlBase.RaiseActivate() / RaiseDeactivate() / Revalidate()   activation and validation
 //   GraphicPicker.RaiseGraphicPick(obj, position) a pick in the graphics view
-//   TemporaryGraphicCollection.Items             the recorded temporary graphics
+//   TemporaryGraphicCollection.Items             the recorded temporary graphics (Kind, Points, Color, Size)
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -25,9 +25,9 @@ namespace ABB.Robotics.RobotStudio
     public class MeasuringUnit
     {
         public MeasuringUnit(double factor) { Factor = factor; }
-        public double Factor { get; }
+        internal double Factor { get; }
         public string ConvertFromSIToDisplayString(double value) => (value * Factor).ToString("0.##", CultureInfo.CurrentCulture);
-        public double ConvertFromDisplayToSI(double value) => value / Factor;
+        internal double ConvertFromDisplayToSI(double value) => value / Factor;
 
         public static MeasuringUnit For(BuiltinQuantity q)
         {
@@ -379,7 +379,7 @@ namespace ABB.Robotics.RobotStudio.Stations.Forms
         public event ObjectSelectionControlChangingEventHandler SelectedObjectChanging;
 
         public void AddValidType(Type type) => m_validTypes.Add(type);
-        public bool IsValid(object obj) => obj is ProjectObject && m_validTypes.Any(t => t.IsInstanceOfType(obj));
+        internal bool IsValid(object obj) => obj is ProjectObject && m_validTypes.Any(t => t.IsInstanceOfType(obj));
 
         public ProjectObject SelectedObject
         {
@@ -479,8 +479,8 @@ namespace ABB.Robotics.RobotStudio.Stations.Forms
 
         public Button CreateButton { get; }
         public Button ApplyButton { get; }
-        public Button ClearButton { get; }
-        public Button CloseButton { get; }
+        Button ClearButton { get; }
+        Button CloseButton { get; }
 
         /// <summary>The station's selection (the same collection as Selection.SelectedObjects).</summary>
         public Selection Selection => Selection.SelectedObjects;

@@ -4,7 +4,7 @@ using System;
 
 namespace ABB.Robotics.Math
 {
-    public enum Axis { X = 0, Y = 1, Z = 2, AxisX = 0, AxisY = 1, AxisZ = 2 }
+    public enum Axis { X = 0, Y = 1, Z = 2, AxisZ = 2 }
 
     public struct Vector3
     {

@@ -2,7 +2,9 @@
 // faces and transforms. Written for this project from the add-in's calls; the host is not available.
 // Host-side members (what the host itself does, used by tests and the example):
 //   Project.ActiveProject = new Station()   creates the active station.
-//   Logger.Messages                         the log
+//   Logger.Messages (Text, Severity)        the log
+//   new Body(BodyType), Body.AddWire / AddFace / Points, Wire.Points, Face.Outline / SphereRadius,
+//   GraphicComponents / Bodies .Count and [i]   build and read geometry as the host's own file loading does
 //   Project.UndoContext.Steps / Cancelled   the undo steps opened and cancelled
 using System;
 using System.Collections;
@@ -17,8 +19,7 @@ namespace ABB.Robotics.RobotStudio
 
     public class ProjectObjectChangedEventArgs : EventArgs
     {
-        public ProjectObjectChangedEventArgs(ProjectObject obj, ProjectObjectChangeType type) { ChangedObject = obj; ChangeType = type; }
-        public ProjectObject ChangedObject { get; }
+        public ProjectObjectChangedEventArgs(ProjectObjectChangeType type) { ChangeType = type; }
         public ProjectObjectChangeType ChangeType { get; }
     }
 
@@ -42,7 +43,7 @@ namespace ABB.Robotics.RobotStudio
         }
 
         protected internal static void OnChanged(ProjectObject obj, ProjectObjectChangeType type) =>
-            ProjectObjectChanged?.Invoke(obj, new ProjectObjectChangedEventArgs(obj, type));
+            ProjectObjectChanged?.Invoke(obj, new ProjectObjectChangedEventArgs(type));
 
         public override string ToString() => Name;
     }
@@ -112,11 +113,9 @@ namespace ABB.Robotics.RobotStudio.Selection
     public static class SelectedObjects
     {
         public static object SingleSelectedObject => StationSelection.SelectedObjects.SingleSelectedObject;
-        public static int Count => StationSelection.SelectedObjects.Count;
         public static void Clear() => StationSelection.SelectedObjects.Clear();
         public static void Add(object obj) => StationSelection.SelectedObjects.Add(obj);
         public static void Add(object obj, SelectionReason reason) => StationSelection.SelectedObjects.Add(obj, reason);
-        public static bool Contains(object obj) => StationSelection.SelectedObjects.Contains(obj);
 
         public static event SelectionEventHandler ObjectAdded
         {
@@ -136,11 +135,10 @@ namespace ABB.Robotics.RobotStudio.Stations
         public static Selection SelectedObjects { get; } = new Selection();
 
         public event SelectionEventHandler ObjectAdded;
-        public event SelectionEventHandler ObjectRemoved;
+        internal event SelectionEventHandler ObjectRemoved;
 
         public int Count => m_items.Count;
         public object SingleSelectedObject => m_items.Count == 1 ? m_items[0] : null;
-        public bool Contains(object obj) => m_items.Contains(obj);
 
         public void Add(object obj) => Add(obj, SelectionReason.Program);
         public void Add(object obj, SelectionReason reason)
@@ -180,7 +178,7 @@ namespace ABB.Robotics.RobotStudio.Stations
         Matrix4 m_matrix = Matrix4.Identity;
 
         public Transform(ProjectObject owner) { Owner = owner; }
-        public ProjectObject Owner { get; }
+        internal ProjectObject Owner { get; }
 
         public Matrix4 Matrix
         {
@@ -206,7 +204,6 @@ namespace ABB.Robotics.RobotStudio.Stations
 
         public int Count => m_items.Count;
         public GraphicComponent this[int i] => m_items[i];
-        public bool Contains(GraphicComponent gc) => m_items.Contains(gc);
 
         public void Add(GraphicComponent gc)
         {
@@ -276,7 +273,6 @@ namespace ABB.Robotics.RobotStudio.Stations
 
         public int Count => m_items.Count;
         public Body this[int i] => m_items[i];
-        public bool Contains(Body b) => m_items.Contains(b);
         public Body[] ToArray() => m_items.ToArray();
 
         public void Add(Body body)
@@ -439,8 +435,8 @@ namespace ABB.Robotics.RobotStudio.Stations
 
         public Body Body { get; }
         public List<Vector3> Outline { get; }
-        public Vector3 Normal { get; }
-        public Vector3 SphereCenter { get; set; }
+        internal Vector3 Normal { get; }
+        internal Vector3 SphereCenter { get; set; }
         public double SphereRadius { get; set; }
         public override string Name { get => (Body?.Name ?? "") + ":Face"; set { } }
     }

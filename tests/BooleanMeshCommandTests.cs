@@ -87,7 +87,7 @@ namespace Modeling.Tests
         public static Delegate SetupHandler<T>(string method) =>
             Delegate.CreateDelegate(typeof(T), typeof(Setup).GetMethod(method, BindingFlags.NonPublic | BindingFlags.Static));
 
-        /// <summary>A tool command registered as Setup.RegisterTools would, once.</summary>
+        /// <summary>A tool command wired once through Setup's own registration helpers.</summary>
         public static CommandBarButton ToolCommand(string id, Type panel, string updateHandler = null)
         {
             if (!ToolControlManager.IsRegistered(id))
