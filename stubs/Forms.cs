@@ -577,7 +577,7 @@ namespace ABB.Robotics.RobotStudio.Stations.Forms
                 {
                     string text = tb.Text;
                     object tag = tb.Tag;
-                    putBack.Add(() => { tb.Tag = Gone(tag) ? null : tag; tb.Text = Gone(tag) ? "" : text; });
+                    putBack.Add(() => { bool gone = Gone(tag); tb.Tag = gone ? null : tag; tb.Text = gone ? "" : text; });
                 }
                 else RememberShownValues(c, putBack);
             }
