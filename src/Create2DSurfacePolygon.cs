@@ -73,6 +73,8 @@ namespace RobotStudio.UI.Modeling
       Vector3 centerPoint = positionControlCenterPoint.Value;
       Vector3 firstVertexPoint = positionControlFirstVertexPoint.Value;
       int verticesQuantity = (int)numericTextBoxVertices.Value;
+      // The first vertex's z box is disabled; the polygon lies at the centre's height.
+      firstVertexPoint.z = centerPoint.z;
 
       // The polygon is built round the origin and then moved onto the centre point in the chosen
       // reference frame.

@@ -353,6 +353,8 @@ namespace RobotStudio.UI.Modeling {
             ABB.Robotics.Math.Vector3 center = positionControlCenterPoint.Value;
             ABB.Robotics.Math.Vector3 firstVertex = positionControlFirstVertexPoint.Value;
             int num_vertices = (int)numericTextBoxVertices.Value;
+            // The first vertex's z box is disabled; the polygon lies at the centre's height.
+            firstVertex.z = center.z;
 
             // Matrix operation
             ABB.Robotics.Math.Matrix4 polygonMatrix = refCoordSys.Current.Transform.GlobalMatrix * new ABB.Robotics.Math.Matrix4(center);

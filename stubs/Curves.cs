@@ -73,9 +73,9 @@ namespace ABB.Robotics.RobotStudio.Stations
         /// <summary>A straight line from start to end.</summary>
         public static Body CreateLine(Vector3 start, Vector3 end) => WireBody(new[] { start, end }, false);
 
-        /// <summary>A closed regular polygon in the centre's XY plane: the first vertex's in-plane offset turned about the Z axis.</summary>
+        /// <summary>A closed regular polygon: the first vertex turned about the Z axis through the centre, so it lies in the first vertex's horizontal plane.</summary>
         public static Body CreatePolygon(Vector3 center, Vector3 firstVertex, int vertices) =>
-            WireBody(Enumerable.Range(0, vertices).Select(i => center + Rotate(new Vector3(firstVertex.x - center.x, firstVertex.y - center.y, 0),
+            WireBody(Enumerable.Range(0, vertices).Select(i => center + Rotate(firstVertex - center,
                 new Vector3(0, 0, 1), 2 * System.Math.PI * i / vertices)), true);
 
         /// <summary>An arc sampled on the circle through the three points, from start through <paramref name="through"/> to end.</summary>

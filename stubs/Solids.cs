@@ -165,11 +165,11 @@ namespace ABB.Robotics.RobotStudio.Stations
         public static Body CreateSurfaceCircle(Matrix4 frame, double radius) =>
             SolidShapes.Surface(SolidShapes.Polygon(frame, radius, 72), frame.z.Vec3);
 
-        /// <summary>A regular polygon in the horizontal plane of the centre; only the first vertex's in-plane offset counts.</summary>
+        /// <summary>A regular polygon round the Z axis through the centre, in the horizontal plane of the first vertex.</summary>
         public static Body CreateSurfacePolygon(Vector3 center, Vector3 firstVertex, int vertices)
         {
             Vector3 d = firstVertex - center;
-            var frame = new Matrix4(center, new Vector3(0, 0, System.Math.Atan2(d.y, d.x)));
+            var frame = new Matrix4(center + new Vector3(0, 0, d.z), new Vector3(0, 0, System.Math.Atan2(d.y, d.x)));
             return SolidShapes.Surface(SolidShapes.Polygon(frame, System.Math.Sqrt(d.x * d.x + d.y * d.y), vertices), new Vector3(0, 0, 1));
         }
 

@@ -93,7 +93,7 @@ namespace Modeling.Tests
             station.UCS = new Transform(null) { Matrix = new Matrix4(V(1, 0, 0)) };
             var tool = TestHost.Show<Create2DPolygonTool>();
             TestHost.Find<ReferenceComboBox>(tool, "referenceComboBox").SelectedIndex = 1;
-            Type3(tool, "positionControlCenterPoint", 100, 100, 0);
+            Type3(tool, "positionControlCenterPoint", 100, 100, 50);
             Type3(tool, "positionControlFirstVertexPoint", 200, 100, 0);
             TypeValue(tool, "numericTextBoxVertices", 4);
 
@@ -103,9 +103,9 @@ namespace Modeling.Tests
             Assert.True(part.Bodies.Single().Wires.Single().Closed);
             var points = World(part);
             Assert.Equal(4, points.Length);
-            TestHost.AssertNear(V(1.2, 0.1, 0), points[0]);
-            TestHost.AssertNear(V(1.1, 0.2, 0), points[1]);
-            TestHost.AssertNear(V(1.0, 0.1, 0), points[2]);
+            TestHost.AssertNear(V(1.2, 0.1, 0.05), points[0]); // at the centre's height
+            TestHost.AssertNear(V(1.1, 0.2, 0.05), points[1]);
+            TestHost.AssertNear(V(1.0, 0.1, 0.05), points[2]);
             AssertCreated(part.Name);
             tool.PressClose();
         }
