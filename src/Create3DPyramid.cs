@@ -76,7 +76,7 @@ namespace RobotStudio.UI.Modeling
             Station station = Station.ActiveStation;
             if (preview)
             {
-                this.previewGfx = station.TemporaryGraphics.DrawPyramid(this.refCoordSys.Current.Transform.GlobalMatrix * m, this.numericTextBoxCenterToSide.Value, valueHeight, numberOfSides, Color.FromArgb(128, Color.Gray));
+                this.previewGfx = station.TemporaryGraphics.DrawPyramid(this.refCoordSys.Current.Transform.GlobalMatrix * m, valueCenterToCorner, valueHeight, numberOfSides, Color.FromArgb(128, Color.Gray));
             }
             else
             {

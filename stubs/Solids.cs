@@ -300,9 +300,9 @@ namespace ABB.Robotics.RobotStudio.Stations.Forms
         }
 
         /// <summary>Records a pyramid: its base corners, then its apex; Size is the height.</summary>
-        public TemporaryGraphic DrawPyramid(Matrix4 frame, double centerToSide, double height, int sides, Color color)
+        public TemporaryGraphic DrawPyramid(Matrix4 frame, double centerToCorner, double height, int sides, Color color)
         {
-            var points = SolidShapes.Polygon(frame, centerToSide / System.Math.Cos(System.Math.PI / sides), sides).ToList();
+            var points = SolidShapes.Polygon(frame, centerToCorner, sides).ToList();
             points.Add(frame.MultiplyPoint(new Vector3(0, 0, height)));
             var g = Add("Pyramid", color, height, points.ToArray());
             g.Matrix = frame;
