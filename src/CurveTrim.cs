@@ -100,10 +100,14 @@ namespace RobotStudio.UI.Modeling
             }
 
             // Replacement bodies go into the same part as the original wire body before it is
-            // removed.
+            // removed, with its local matrix, so they stay where the wire was.
             var part = (Part) _wire.Body.Parent;
+            var mat = _wire.Body.Transform.Matrix;
             foreach (Body newBody in newBodies)
+            {
                 part.Bodies.Add(newBody);
+                newBody.Transform.Matrix = mat;
+            }
 
             CurveSupport.DeleteWireBodies(new[] {_wire}, false);
             ClearTempGfx();

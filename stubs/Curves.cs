@@ -39,13 +39,6 @@ namespace ABB.Robotics.RobotStudio.Stations
             return body;
         }
 
-        /// <summary>A piece of a source body: its points are in the source's frame, so it keeps the source's placement.</summary>
-        static Body Piece(Body source, IEnumerable<Vector3> points, bool closed)
-        {
-            Body body = WireBody(points, closed);
-            body.Transform.Matrix = source.Transform.Matrix;
-            return body;
-        }
 
         internal static Vector3 ClosestOnSegment(Vector3 a, Vector3 b, Vector3 p)
         {
@@ -103,8 +96,8 @@ namespace ABB.Robotics.RobotStudio.Stations
         public static Body[] JoinCurves(Wire[] wires) => JoinCurves(wires, MeetTolerance);
 
         /// <summary>
-        /// Chains the wires whose ends meet within the tolerance, one body per chain, in the first
-        /// wire's frame; a chain whose ends meet is closed.
+        /// Chains the wires whose ends meet within the tolerance, one body per chain, its points in the
+        /// first wire's body frame (the caller places it); a chain whose ends meet is closed.
         /// </summary>
         public static Body[] JoinCurves(Wire[] wires, double tolerance)
         {
@@ -140,12 +133,12 @@ namespace ABB.Robotics.RobotStudio.Stations
                     chain.RemoveAt(chain.Count - 1);
                     closed = true;
                 }
-                result.Add(Piece(first, chain, closed));
+                result.Add(WireBody(chain, closed));
             }
             return result.ToArray();
         }
 
-        /// <summary>Cuts the wire in two at its point nearest to the given one (body frame); null where that is an end.</summary>
+        /// <summary>Cuts the wire in two at its point nearest to the given one (body frame; the pieces too, placed by the caller); null where that is an end.</summary>
         public static Body[] SplitCurve(Wire wire, Vector3 point)
         {
             var pts = wire.Points.ToList();
@@ -157,7 +150,7 @@ namespace ABB.Robotics.RobotStudio.Stations
             if (cut.AlmostEquals(pts[0]) || cut.AlmostEquals(pts.Last())) return null;
             var before = pts.Take(index + 1).Where(p => !p.AlmostEquals(cut)).Concat(new[] { cut });
             var after = new[] { cut }.Concat(pts.Skip(index + 1).Where(p => !p.AlmostEquals(cut)));
-            return new[] { Piece(wire.Body, before, false), Piece(wire.Body, after, false) };
+            return new[] { WireBody(before, false), WireBody(after, false) };
         }
 
         /// <summary>Removes the section's edge and returns the wire bodies left (none where nothing is left); null where the wire has no such edge.</summary>
@@ -171,7 +164,7 @@ namespace ABB.Robotics.RobotStudio.Stations
             var pieces = wire.Closed
                 ? new[] { Enumerable.Range(1, pts.Count).Select(k => pts[(index + k) % pts.Count]).ToList() }
                 : new[] { pts.Take(index + 1).ToList(), pts.Skip(index + 1).ToList() };
-            return pieces.Where(p => p.Count >= 2).Select(p => Piece(wire.Body, p, false)).ToArray();
+            return pieces.Where(p => p.Count >= 2).Select(p => WireBody(p, false)).ToArray();
         }
 
         /// <summary>
