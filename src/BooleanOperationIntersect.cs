@@ -347,6 +347,7 @@ namespace RobotStudio.UI.Modeling
 	    {
 			if( disposing )
 			{
+				Selection.SelectedObjects.ObjectAdded -= Selection_ObjectAdded;
 				if (components != null) 
 				{
 					components.Dispose();

@@ -25,6 +25,8 @@ namespace RobotStudio.UI.Modeling
 			{
 				components.Dispose();
 			}
+			if (disposing)
+				ABB.Robotics.RobotStudio.Selection.SelectedObjects.ObjectAdded -= new ABB.Robotics.RobotStudio.SelectionEventHandler(Selection_ObjectAdded);
 
 			base.Dispose(disposing);
 		}

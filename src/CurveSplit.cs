@@ -120,6 +120,11 @@ namespace RobotStudio.UI.Modeling
         {
             if (disposing && (components != null))
                 components.Dispose();
+            if (disposing)
+            {
+                Selection.SelectedObjects.ObjectAdded -= SelectedObjects_ObjectAdded;
+                GraphicPicker.GraphicPick -= GraphicPicker_GraphicPick;
+            }
             base.Dispose(disposing);
         }
 

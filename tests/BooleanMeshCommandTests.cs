@@ -201,6 +201,7 @@ namespace Modeling.Tests
             TestHost.Pick(First(tool), a);
             Assert.Equal("P - Body1", First(tool).Text);
             tool.PressClose();
+            Assert.False(TestHost.StillListens(tool));
         }
 
         [Theory]

@@ -353,6 +353,7 @@ namespace Modeling.Tests
             Assert.Equal(2, part.Bodies.Count);
             AssertPoints(new[] { V(0, 0, 0), V(0.03, 0, 0) }, TestHost.WorldPoints(part.Bodies[0]));
             tool.PressClose();
+            Assert.False(TestHost.StillListens(tool));
         }
 
         [Fact]

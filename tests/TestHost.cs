@@ -1,5 +1,6 @@
 using System;
 using System.Linq;
+using System.Reflection;
 using System.Windows.Forms;
 using ABB.Robotics.Math;
 using ABB.Robotics.RobotStudio;
@@ -60,6 +61,12 @@ namespace Modeling.Tests
         }
 
         public static Vector3 V(double x, double y, double z) => new Vector3(x, y, z);
+
+        /// <summary>Whether a panel is still among the listeners of the host's selection and pick events.</summary>
+        public static bool StillListens(Control panel) =>
+            new[] { typeof(Selection).GetField("ObjectAdded", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(Selection.SelectedObjects),
+                typeof(GraphicPicker).GetField("GraphicPick", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null) }
+            .OfType<Delegate>().SelectMany(d => d.GetInvocationList()).Any(d => d.Target == panel);
 
         /// <summary>The world bounds (min, max) of a body's points.</summary>
         public static (Vector3, Vector3) Bounds(Body body)
