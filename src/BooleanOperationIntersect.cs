@@ -116,6 +116,7 @@ namespace RobotStudio.UI.Modeling
             List<Body> bodyListSecondObject = GetBodyListFromTagObject(textBoxSecondObject.Tag);
             Part part = new Part();
             bool flag = false;
+            bool pairFailed = false;
             // Every failed body pair is reported as curves not being supported, whatever the real
             // cause of the failure.
             string msg = string.Format("{0}: {1}", ModelingToolResource.FailedBooleanOperation, ModelingToolResource.CurvesNotSupported);
@@ -138,6 +139,7 @@ namespace RobotStudio.UI.Modeling
                     catch (InvalidOperationException)
                     {
                         Logger.AddMessage(new LogMessage(msg, LogMessageSeverity.Error));
+                        pairFailed = true;
                     }
                   
                     if (bodyArray != null)
@@ -160,8 +162,8 @@ namespace RobotStudio.UI.Modeling
                 activeStation.GraphicComponents.Add(part);
             }
             // The originals are deleted even when there is no active station to receive the
-            // result. This is inside the caller's undo step.
-            if (!checkBoxKeepOriginal.Checked & flag)
+            // result, but kept after a failed pair. This is inside the caller's undo step.
+            if (!checkBoxKeepOriginal.Checked & flag & !pairFailed)
             {
                 CleanUpOriginals(bodyListFirstObject, bodyListSecondObject);
             }

@@ -96,6 +96,7 @@ namespace RobotStudio.UI.Modeling
 			Part union = new Part();
 
             bool unionWasPerformed = false;
+            bool pairFailed = false;
             string UnionFailedMessage = String.Format("{0}: {1}", ModelingToolResource.FailedBooleanOperation, ModelingToolResource.CurvesNotSupported);
 			foreach (var body1 in bodyList1)
 			{
@@ -109,6 +110,7 @@ namespace RobotStudio.UI.Modeling
                     catch(InvalidOperationException)
                     {
                         Logger.AddMessage(new LogMessage(UnionFailedMessage, LogMessageSeverity.Error));
+                        pairFailed = true;
                     }
                     if (result != null)
 					{
@@ -122,8 +124,7 @@ namespace RobotStudio.UI.Modeling
 			}
 
 			Station station = Station.ActiveStation;
-            // The new part is added, and the originals removed, only if at least one join returned
-            // bodies.
+            // The new part is added only if at least one join returned bodies.
             if (station != null && unionWasPerformed)
 			{
 				string uniquePartName = NamingManager.GetUniqueNameForType(typeof(Part), station);
@@ -131,8 +132,9 @@ namespace RobotStudio.UI.Modeling
 				station.GraphicComponents.Add(union);
 			}
 			
-			// Clean up unused parts and bodies
-			if (!this.checkBoxKeepOriginal.Checked && unionWasPerformed)
+			// Clean up unused parts and bodies; after a failed join the originals are kept, as not all
+			// of them went into the new part.
+			if (!this.checkBoxKeepOriginal.Checked && unionWasPerformed && !pairFailed)
 			{
 				this.CleanUpOriginals(bodyList1, bodyList2);
 			}
