@@ -49,8 +49,8 @@ namespace RobotStudio.UI.Modeling
     readonly List<ComboBox> _attribCombos = new List<ComboBox>();
     readonly List<Label> _staticLabels = new List<Label>();
     /// <summary>
-    /// Keyed by library file path. Holds only generated previews, which are disposed when the
-    /// handle is destroyed.
+    /// Keyed by library file path and lengths, or by sibling image path. Holds the generated and
+    /// sibling previews, which are disposed when the handle is destroyed.
     /// </summary>
     readonly Dictionary<string, Image> _cachedPreviews = new Dictionary<string, Image>();
     /// <summary>
@@ -202,8 +202,8 @@ namespace RobotStudio.UI.Modeling
           AttribInfo attrInfo = (AttribInfo)cbo.Tag;
           ComboItemGroup grp = attrInfo.ItemGroups.FirstOrDefault(g => Evaluate(g.Condition));
           // The combo is refilled only when a different group applies, so a selection within the
-          // same group is kept.
-          if(grp != attrInfo.CurrentGroup)
+          // same group is kept; where none applies, the combo keeps its items.
+          if(grp != null && grp != attrInfo.CurrentGroup)
           {
             attrInfo.CurrentGroup = grp;
             cbo.Items.Clear();
@@ -298,9 +298,10 @@ namespace RobotStudio.UI.Modeling
         label1.Text = Path.GetFileNameWithoutExtension(path);
 
         var previewPath = Path.Combine(Path.GetDirectoryName(path), label1.Text + ".png");
+        var previewKey = path + string.Concat(_replacements.Select(r => ";" + r.Key + "=" + r.Value));
         Image img = null;
         // Preview sources in order: the image stored in an existing library, a sibling .png, then
-        // one generated from LibraryTemplates.xml and cached per path.
+        // one generated from LibraryTemplates.xml and cached per path and lengths.
         if(File.Exists(_filePaths[0]))
         {
           // For Library files (.rslib), we can show the stored preview - for .rstask files we don't do this
@@ -310,10 +311,13 @@ namespace RobotStudio.UI.Modeling
         }
         else
         if(File.Exists(previewPath))
-          // Thumbnail provided directly in library source?
-          img = Image.FromFile(previewPath);
+        {
+          // Thumbnail provided directly in library source? Loaded once, then cached as well.
+          if(!_cachedPreviews.TryGetValue(previewPath, out img))
+            _cachedPreviews[previewPath] = img = Image.FromFile(previewPath);
+        }
         else
-        if(!_cachedPreviews.TryGetValue(path, out img)) // Check if we've cached this preview already...
+        if(!_cachedPreviews.TryGetValue(previewKey, out img)) // Check if we've cached this preview already...
         {
           // No preview present - generate one
           var scriptPath = Path.Combine(Path.GetDirectoryName(path), "LibraryTemplates.xml");
@@ -322,7 +326,7 @@ namespace RobotStudio.UI.Modeling
             Cursor.Current = Cursors.WaitCursor;
             img = LibraryCompiler.CreatePreview(scriptPath, Path.GetFileName(path), _replacements);
             if(img != null)
-              _cachedPreviews[path] = img;
+              _cachedPreviews[previewKey] = img;
             Cursor.Current = Cursors.Default;
           }
         }

@@ -110,6 +110,25 @@ namespace Modeling.Tests
         }
 
         [Fact]
+        public void AComboWhoseGroupsAllStopApplyingKeepsItsItems()
+        {
+            TestHost.NewStation();
+            using (var dialog = TestHost.OpenLibraryConfig(@"<Type caption='T' path='/L'>
+  <Attribute name='Size' caption='Size:' items='S;L' />
+  <Attribute name='Fingers' caption='Fingers:'>
+    <ItemGroup condition='{Size} = S'><Item value='3' /></ItemGroup>
+  </Attribute>
+  <Variant>G_{Size}_{Fingers}.rslib</Variant>
+</Type>"))
+            {
+                TestHost.Find<ComboBox>(dialog, "Size").SelectedIndex = 1;
+
+                Assert.Equal("3", TestHost.Find<ComboBox>(dialog, "Fingers").Text);
+                Assert.Equal(Path.Combine("/L", "G_L_3.rslib"), dialog.FilePaths.Single());
+            }
+        }
+
+        [Fact]
         public void LaterVariantCombosOfferOnlyWhatMatchesEarlierChoicesAndKeepTheirChoice()
         {
             TestHost.NewStation();
