@@ -153,6 +153,7 @@ namespace RobotStudio.UI.Modeling
             catch (Exception ex)
             {
                 string exStr = ex.Message;
+                ABB.Robotics.RobotStudio.Logger.AddMessage(new ABB.Robotics.RobotStudio.LogMessage(exStr, ABB.Robotics.RobotStudio.LogMessageSeverity.Error));
             }
         }
 

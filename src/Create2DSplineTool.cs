@@ -247,11 +247,16 @@ namespace RobotStudio.UI.Modeling
 			{
 				e.Handled = true;
 				// The trailing "add new" entry can never be deleted; Delete is ignored when it is
-				// selected. Remaining items keep their old label numbers after a removal.
+				// selected. The points after a removed one are numbered anew from the list index.
 				if(listBox1.SelectedIndex < listBox1.Items.Count-1)
 				{
 					Int32 iSelectedIndex = listBox1.SelectedIndex;
 					listBox1.Items.RemoveAt(iSelectedIndex);
+					for(int i = iSelectedIndex; i < listBox1.Items.Count - 1; i++)
+					{
+						ListBoxObject lbo = (ListBoxObject)listBox1.Items[i];
+						listBox1.Items[i] = new ListBoxObject(lbo.X, lbo.Y, lbo.Z, i + 1);
+					}
 					//
 					// listbox loses the selected index after item removing
 					if(iSelectedIndex > 0)
@@ -260,6 +265,7 @@ namespace RobotStudio.UI.Modeling
 						listBox1.SelectedIndex = 0;
 
 					UpdateTempGfx();
+					base.EnableCreateButton(this.ValidateToolControl());
 				}
 			}
 		}
@@ -511,9 +517,8 @@ namespace RobotStudio.UI.Modeling
 			// Holds one slot per real point; the trailing "add new" entry is left out.
 			int iCount = listBox1.Items.Count - 1;
 			int iSelected = listBox1.SelectedIndex;
-			// The preview uses the frame's Transform.Matrix, while Apply uses GlobalMatrix; the
-			// two paths use different matrices.
-			ABB.Robotics.Math.Matrix4 mat4 = refCoordSys1.Current.Transform.Matrix;
+			// The preview uses the frame's GlobalMatrix, as Apply does.
+			ABB.Robotics.Math.Matrix4 mat4 = refCoordSys1.Current.Transform.GlobalMatrix;
 			ABB.Robotics.Math.Vector3 [] localRefCorr = new ABB.Robotics.Math.Vector3[iCount];
 			for (int a = 0; a < iCount; a++)
 			{

@@ -156,6 +156,8 @@ namespace RobotStudio.UI.Modeling
 			{
 				this._endLinePreview.Delete();
 			}
+			this._startLinePreview = null;
+			this._endLinePreview = null;
 			if (this.numericStartLength.Value > 0.0)
 			{
 				Vector3 p = this._wire.Body.Transform.GlobalMatrix.MultiplyPoint(this._wire.StartVertex.Position);

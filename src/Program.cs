@@ -217,7 +217,7 @@ namespace RobotStudio.UI.Modeling {
             double num_vertices = numericTextBoxVertices.Value;
             // Only 3 to 50 vertices are accepted. The value is a double, so 3.7 passes here and is
             // truncated to 3 by the int cast in CreatePolygon.
-            if (num_vertices <= 2 || num_vertices > 50) {
+            if (num_vertices < 3 || num_vertices > 50) {
                 return false;
             }
 

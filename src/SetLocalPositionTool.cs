@@ -208,8 +208,10 @@ namespace RobotStudio.UI.Modeling
 
 				if (t != null)
 				{
-					Matrix4 m1 = t.Transform.Matrix;
-					Matrix4 m2 = new Matrix4(v);
+					// Both ends in world coordinates: the origin now, and the point entered in the
+					// reference frame.
+					Matrix4 m1 = t.Transform.GlobalMatrix;
+					Matrix4 m2 = refCoordSys.Current.GetGlobalMatrixFromReference(new Matrix4(v));
 
 					ClearTempGfx();
 
