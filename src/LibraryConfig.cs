@@ -265,7 +265,8 @@ namespace RobotStudio.UI.Modeling
 
         foreach(ComboBox cbo in _attribCombos)
         {
-          var value = (cbo.SelectedItem as string) ?? ((ComboItem)cbo.SelectedItem).Value;
+          // A combo left empty (no group applies yet) gives an empty value.
+          var value = (cbo.SelectedItem as string) ?? ((ComboItem)cbo.SelectedItem)?.Value;
           path = path.Replace("{" + cbo.Name + "}", value);
         }
 

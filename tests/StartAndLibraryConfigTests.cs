@@ -110,21 +110,24 @@ namespace Modeling.Tests
         }
 
         [Fact]
-        public void AComboWhoseGroupsAllStopApplyingKeepsItsItems()
+        public void AComboWhoseGroupsDoNotApplyOpensEmptyThenKeepsItsItems()
         {
             TestHost.NewStation();
             using (var dialog = TestHost.OpenLibraryConfig(@"<Type caption='T' path='/L'>
   <Attribute name='Size' caption='Size:' items='S;L' />
   <Attribute name='Fingers' caption='Fingers:'>
-    <ItemGroup condition='{Size} = S'><Item value='3' /></ItemGroup>
+    <ItemGroup condition='{Size} = L'><Item value='3' /></ItemGroup>
   </Attribute>
   <Variant>G_{Size}_{Fingers}.rslib</Variant>
 </Type>"))
             {
-                TestHost.Find<ComboBox>(dialog, "Size").SelectedIndex = 1;
+                var size = TestHost.Find<ComboBox>(dialog, "Size");
+                Assert.Empty(TestHost.Find<ComboBox>(dialog, "Fingers").Items);
+                size.SelectedIndex = 1;
+                size.SelectedIndex = 0;
 
                 Assert.Equal("3", TestHost.Find<ComboBox>(dialog, "Fingers").Text);
-                Assert.Equal(Path.Combine("/L", "G_L_3.rslib"), dialog.FilePaths.Single());
+                Assert.Equal(Path.Combine("/L", "G_S_3.rslib"), dialog.FilePaths.Single());
             }
         }
 
