@@ -39,7 +39,6 @@ namespace ABB.Robotics.RobotStudio.Stations
             return body;
         }
 
-
         internal static Vector3 ClosestOnSegment(Vector3 a, Vector3 b, Vector3 p)
         {
             Vector3 ab = b - a;
