@@ -75,68 +75,68 @@ namespace RobotStudio.UI.Modeling
 
 		private void Create2DBorder2Bodies_Apply(object sender, EventArgs e)
 		{
-			System.Collections.ArrayList arrayList = new System.Collections.ArrayList();
-			System.Collections.ArrayList arrayList2 = new System.Collections.ArrayList();
-			Body body = objectSelectionControl1.SelectedObject as Body;
-			if (body != null)
+			System.Collections.ArrayList firstBodies = new System.Collections.ArrayList();
+			System.Collections.ArrayList secondBodies = new System.Collections.ArrayList();
+			Body firstBody = objectSelectionControl1.SelectedObject as Body;
+			if (firstBody != null)
 			{
-				arrayList.Add(body);
+				firstBodies.Add(firstBody);
 			}
 			else
 			{
-				Part part = objectSelectionControl1.SelectedObject as Part;
-				if (part != null)
+				Part firstPart = objectSelectionControl1.SelectedObject as Part;
+				if (firstPart != null)
 				{
-					foreach (Body body3 in part.Bodies)
+					foreach (Body partBody in firstPart.Bodies)
 					{
-						arrayList.Add(body3);
+						firstBodies.Add(partBody);
 					}
 				}
 			}
-			Body body2 = objectSelectionControl2.SelectedObject as Body;
-			if (body2 != null)
+			Body secondBody = objectSelectionControl2.SelectedObject as Body;
+			if (secondBody != null)
 			{
-				arrayList2.Add(body2);
+				secondBodies.Add(secondBody);
 			}
 			else
 			{
-				Part part2 = objectSelectionControl2.SelectedObject as Part;
-				if (part2 != null)
+				Part secondPart = objectSelectionControl2.SelectedObject as Part;
+				if (secondPart != null)
 				{
-					foreach (Body body4 in part2.Bodies)
+					foreach (Body partBody in secondPart.Bodies)
 					{
-						arrayList2.Add(body4);
+						secondBodies.Add(partBody);
 					}
 				}
 			}
-			if (arrayList.Count > 0 && arrayList2.Count > 0)
+			if (firstBodies.Count > 0 && secondBodies.Count > 0)
 			{
 				Project.UndoContext.BeginUndoStep();
 				try
 				{
 					Station activeStation = Station.ActiveStation;
-					Part part3 = new Part();
-					bool flag = false;
-					foreach (Body item in arrayList)
+					Part borderPart = new Part();
+					bool borderCreated = false;
+					foreach (Body first in firstBodies)
 					{
-						foreach (Body item2 in arrayList2)
+						foreach (Body second in secondBodies)
 						{
-							Body body5 = Body.CreateIntersectionCurve(item, item2);
-							if (body5 != null)
+							Body border = Body.CreateIntersectionCurve(first, second);
+							if (border != null)
 							{
-								part3.Bodies.Add(body5);
-								flag = true;
+								borderPart.Bodies.Add(border);
+								borderCreated = true;
 							}
 						}
 					}
-					if (flag)
+					if (borderCreated)
 					{
-						activeStation.GraphicComponents.Add(part3);
+						activeStation.GraphicComponents.Add(borderPart);
 						string uniqueNameForType = ABBInternal.StationLogic.NamingManager.GetUniqueNameForType(typeof(Part), activeStation);
-						part3.Name = uniqueNameForType;
+						borderPart.Name = uniqueNameForType;
 						Logger.AddMessage(new LogMessage(string.Format(ModelingToolResource.BORDER_CREATED, uniqueNameForType), LogMessageSeverity.Information));
 						Selection.SelectedObjects.Clear();
-						Selection.SelectedObjects.Add(part3, SelectionReason.Select);
+						Selection.SelectedObjects.Add(borderPart, SelectionReason.Select);
 					}
 					else
 					{

@@ -53,10 +53,10 @@ namespace RobotStudio.UI.Modeling
 					return addNewString;
 				}
 				MeasuringUnit activeMeasuringUnit = Quantity.Length.ActiveMeasuringUnit;
-				string arg = activeMeasuringUnit.ConvertFromSIToDisplayString(X);
-				string arg2 = activeMeasuringUnit.ConvertFromSIToDisplayString(Y);
-				string arg3 = activeMeasuringUnit.ConvertFromSIToDisplayString(Z);
-				return string.Format(arg + " " + arg2 + " " + arg3);
+				string xText = activeMeasuringUnit.ConvertFromSIToDisplayString(X);
+				string yText = activeMeasuringUnit.ConvertFromSIToDisplayString(Y);
+				string zText = activeMeasuringUnit.ConvertFromSIToDisplayString(Z);
+				return string.Format(xText + " " + yText + " " + zText);
 			}
 		}
 
@@ -147,31 +147,31 @@ namespace RobotStudio.UI.Modeling
 			{
 				return;
 			}
-			int num = listBox1.Items.Count - 1;
-			if (num >= 2)
+			int pointCount = listBox1.Items.Count - 1;
+			if (pointCount >= 2)
 			{
 				Project.UndoContext.BeginUndoStep();
 				System.Windows.Forms.Cursor.Current = System.Windows.Forms.Cursors.WaitCursor;
 				try
 				{
 					ClearTempGfx();
-					Vector3[] array = new Vector3[num];
-					for (int i = 0; i < num; i++)
+					Vector3[] points = new Vector3[pointCount];
+					for (int i = 0; i < pointCount; i++)
 					{
 						ListBoxObject listBoxObject = listBox1.Items[i] as ListBoxObject;
 						if (listBoxObject != null && !listBoxObject.EmptyObject)
 						{
-							array[i].x = listBoxObject.X;
-							array[i].y = listBoxObject.Y;
-							array[i].z = listBoxObject.Z;
+							points[i].x = listBoxObject.X;
+							points[i].y = listBoxObject.Y;
+							points[i].z = listBoxObject.Z;
 						}
 					}
-					Body body2 = Body.CreateBorderFromPoints(body, array);
-					if (body2 != null)
+					Body border = Body.CreateBorderFromPoints(body, points);
+					if (border != null)
 					{
 						Station activeStation = Station.ActiveStation;
 						Part part = new Part();
-						part.Bodies.Add(body2);
+						part.Bodies.Add(border);
 						activeStation.GraphicComponents.Add(part);
 						part.Transform.Matrix = body.Transform.GlobalMatrix;
 						string uniqueNameForType = NamingManager.GetUniqueNameForType(typeof(Part), activeStation);
@@ -191,13 +191,13 @@ namespace RobotStudio.UI.Modeling
 
 		private void addOrModifyObjectToList(bool bOnlyAdd)
 		{
-			Vector3 value = positionControl1.Value;
+			Vector3 position = positionControl1.Value;
 			if (bOnlyAdd)
 			{
-				int num = listBox1.Items.Count - 1;
-				listBox1.Items.Insert(num, new ListBoxObject(value.x, value.y, value.z));
+				int insertIndex = listBox1.Items.Count - 1;
+				listBox1.Items.Insert(insertIndex, new ListBoxObject(position.x, position.y, position.z));
 				positionControl1.SetFocus();
-				listBox1.TopIndex = ((num - 2 >= 0) ? (num - 2) : 0);
+				listBox1.TopIndex = ((insertIndex - 2 >= 0) ? (insertIndex - 2) : 0);
 				return;
 			}
 			int selectedIndex = listBox1.SelectedIndex;
@@ -207,14 +207,14 @@ namespace RobotStudio.UI.Modeling
 			}
 			if (selectedIndex == listBox1.Items.Count - 1)
 			{
-				listBox1.Items.Insert(selectedIndex, new ListBoxObject(value.x, value.y, value.z));
+				listBox1.Items.Insert(selectedIndex, new ListBoxObject(position.x, position.y, position.z));
 				listBox1.SelectedIndex = listBox1.Items.Count - 1;
 				positionControl1.SetFocus();
 				listBox1.TopIndex = ((selectedIndex - 2 >= 0) ? (selectedIndex - 2) : 0);
 			}
 			else
 			{
-				listBox1.Items[selectedIndex] = new ListBoxObject(value.x, value.y, value.z);
+				listBox1.Items[selectedIndex] = new ListBoxObject(position.x, position.y, position.z);
 				listBox1.TopIndex = ((selectedIndex - 2 >= 0) ? (selectedIndex - 2) : 0);
 			}
 		}
@@ -318,29 +318,29 @@ namespace RobotStudio.UI.Modeling
 			{
 				return;
 			}
-			int num = listBox1.Items.Count - 1;
+			int pointCount = listBox1.Items.Count - 1;
 			int selectedIndex = listBox1.SelectedIndex;
-			Vector3[] array = new Vector3[num];
-			for (int i = 0; i < num; i++)
+			Vector3[] points = new Vector3[pointCount];
+			for (int i = 0; i < pointCount; i++)
 			{
 				ListBoxObject listBoxObject = listBox1.Items[i] as ListBoxObject;
 				if (listBoxObject != null && !listBoxObject.EmptyObject)
 				{
-					array[i].x = listBoxObject.X;
-					array[i].y = listBoxObject.Y;
-					array[i].z = listBoxObject.Z;
+					points[i].x = listBoxObject.X;
+					points[i].y = listBoxObject.Y;
+					points[i].z = listBoxObject.Z;
 				}
 			}
-			for (int j = 0; j < num; j++)
+			for (int j = 0; j < pointCount; j++)
 			{
 				if (selectedIndex != j)
 				{
-					m_TempGfx.Add(activeGraphicControl.TemporaryGraphics.DrawMarker(array[j], 30.0, 2.0, true, Color.Yellow));
+					m_TempGfx.Add(activeGraphicControl.TemporaryGraphics.DrawMarker(points[j], 30.0, 2.0, true, Color.Yellow));
 				}
 			}
-			if (selectedIndex < num && selectedIndex >= 0)
+			if (selectedIndex < pointCount && selectedIndex >= 0)
 			{
-				m_TempGfx.Add(activeGraphicControl.TemporaryGraphics.DrawMarker(array[selectedIndex], 50.0, 3.0, true, Color.White));
+				m_TempGfx.Add(activeGraphicControl.TemporaryGraphics.DrawMarker(points[selectedIndex], 50.0, 3.0, true, Color.White));
 			}
 		}
 
