@@ -77,9 +77,9 @@ namespace RobotStudio.UI.Modeling
 
 		private void UpdateControlState()
 		{
-			bool flag = this._wire != null;
-			this.numericStartLength.Enabled = flag;
-			this.numericEndLength.Enabled = flag;
+			bool hasWire = this._wire != null;
+			this.numericStartLength.Enabled = hasWire;
+			this.numericEndLength.Enabled = hasWire;
 		}
 
 		protected override bool ValidateToolControl()
@@ -160,15 +160,15 @@ namespace RobotStudio.UI.Modeling
 			this._endLinePreview = null;
 			if (this.numericStartLength.Value > 0.0)
 			{
-				Vector3 p = this._wire.Body.Transform.GlobalMatrix.MultiplyPoint(this._wire.StartVertex.Position);
-				Vector3 p2 = this._wire.Body.Transform.GlobalMatrix.MultiplyPoint(this.GetExtendedPoint(this._wire.StartVertex, this.numericStartLength.Value));
-				this._startLinePreview = this._tempGfx.DrawLine(p, p2, 2.0, System.Drawing.Color.Yellow);
+				Vector3 vertexPoint = this._wire.Body.Transform.GlobalMatrix.MultiplyPoint(this._wire.StartVertex.Position);
+				Vector3 extendedPoint = this._wire.Body.Transform.GlobalMatrix.MultiplyPoint(this.GetExtendedPoint(this._wire.StartVertex, this.numericStartLength.Value));
+				this._startLinePreview = this._tempGfx.DrawLine(vertexPoint, extendedPoint, 2.0, System.Drawing.Color.Yellow);
 			}
 			if (this.numericEndLength.Value > 0.0)
 			{
-				Vector3 p3 = this._wire.Body.Transform.GlobalMatrix.MultiplyPoint(this._wire.EndVertex.Position);
-				Vector3 p4 = this._wire.Body.Transform.GlobalMatrix.MultiplyPoint(this.GetExtendedPoint(this._wire.EndVertex, this.numericEndLength.Value));
-				this._endLinePreview = this._tempGfx.DrawLine(p3, p4, 2.0, System.Drawing.Color.Yellow);
+				Vector3 vertexPoint = this._wire.Body.Transform.GlobalMatrix.MultiplyPoint(this._wire.EndVertex.Position);
+				Vector3 extendedPoint = this._wire.Body.Transform.GlobalMatrix.MultiplyPoint(this.GetExtendedPoint(this._wire.EndVertex, this.numericEndLength.Value));
+				this._endLinePreview = this._tempGfx.DrawLine(vertexPoint, extendedPoint, 2.0, System.Drawing.Color.Yellow);
 			}
 		}
 
@@ -178,7 +178,7 @@ namespace RobotStudio.UI.Modeling
 			// so they line up with the original before joining.
 			Part part = (Part)this._wire.Body.Parent;
 			Matrix4 matrix = this._wire.Body.Transform.Matrix;
-			List<Wire> list = new List<Wire>();
+			List<Wire> wires = new List<Wire>();
 			if (this.numericStartLength.Value > 0.0)
 			{
 				// The start segment runs from the extended point to the start vertex, so the
@@ -186,27 +186,27 @@ namespace RobotStudio.UI.Modeling
 				Body body = Body.CreateLine(this.GetExtendedPoint(this._wire.StartVertex, this.numericStartLength.Value), this._wire.StartVertex.Position);
 				part.Bodies.Add(body);
 				body.Transform.Matrix = matrix;
-				list.Add(body.Wires[0]);
+				wires.Add(body.Wires[0]);
 			}
 			// The list order is start segment, original wire, end segment, matching how the pieces
 			// meet end to end.
-			list.Add(this._wire);
+			wires.Add(this._wire);
 			if (this.numericEndLength.Value > 0.0)
 			{
 				Vector3 position = this.GetExtendedPoint(this._wire.EndVertex, this.numericEndLength.Value);
-				Body body2 = Body.CreateLine(this._wire.EndVertex.Position, position);
-				part.Bodies.Add(body2);
-				body2.Transform.Matrix = matrix;
-				list.Add(body2.Wires[0]);
+				Body body = Body.CreateLine(this._wire.EndVertex.Position, position);
+				part.Bodies.Add(body);
+				body.Transform.Matrix = matrix;
+				wires.Add(body.Wires[0]);
 			}
-			Body[] array = Body.JoinCurves(list.ToArray());
+			Body[] joined = Body.JoinCurves(wires.ToArray());
 			// The source wires are only removed when the join yields exactly one body; otherwise
 			// the added line bodies stay in the part next to the original.
-			if (array != null && array.Length == 1)
+			if (joined != null && joined.Length == 1)
 			{
-				CurveSupport.DeleteWireBodies(list, false);
-				part.Bodies.Add(array[0]);
-				array[0].Transform.Matrix = matrix;
+				CurveSupport.DeleteWireBodies(wires, false);
+				part.Bodies.Add(joined[0]);
+				joined[0].Transform.Matrix = matrix;
 			}
 			this.ClearPreview();
 			this.curveSelector.SelectedObject = null;

@@ -64,9 +64,9 @@ namespace RobotStudio.UI.Modeling
       activeStation.GraphicComponents.Add(newPart);
       // Each joined body takes the first wire body's local matrix and the new part takes the old
       // part's matrix, keeping the curves where they were.
-      foreach (Body exitingBody in joinedBodies) {
-        newPart.Bodies.Add(exitingBody);
-        exitingBody.Transform.Matrix = body.Transform.Matrix;
+      foreach (Body joinedBody in joinedBodies) {
+        newPart.Bodies.Add(joinedBody);
+        joinedBody.Transform.Matrix = body.Transform.Matrix;
       }
       newPart.Transform.Matrix = part.Transform.Matrix;
       // Source wires are deleted only after a non-empty join result has been added.

@@ -92,22 +92,22 @@ namespace RobotStudio.UI.Modeling
 			// Projection runs along minus Z of the user frame, the same direction the preview
 			// arrows show.
 			Vector3 zdirection = -activeStation.UCS.Matrix.GetAxisVector(Axis.AxisZ);
-			Wire[] wires = this.curveMultiSelector.SelectedObjects.OfType<Wire>().ToArray<Wire>();
-			Body[] bodies = this.targetMultiSelector.SelectedObjects.OfType<Body>().ToArray<Body>();
-			Body[] array = Body.ProjectCurve(wires, bodies, zdirection);
+			Wire[] wires = this.curveMultiSelector.SelectedObjects.OfType<Wire>().ToArray();
+			Body[] bodies = this.targetMultiSelector.SelectedObjects.OfType<Body>().ToArray();
+			Body[] projected = Body.ProjectCurve(wires, bodies, zdirection);
 			// A null result ends the apply silently; an empty result means no curve hit a body and
 			// is logged as a warning.
-			if (array == null)
+			if (projected == null)
 			{
 				return;
 			}
-			if (array.Length == 0)
+			if (projected.Length == 0)
 			{
 				Logger.AddMessage(new LogMessage(ModelingToolResource.ProjectNoIntersection, LogMessageSeverity.Warning));
 				return;
 			}
 			Part part = new Part();
-			foreach (Body body in array)
+			foreach (Body body in projected)
 			{
 				part.Bodies.Add(body);
 			}
@@ -125,34 +125,26 @@ namespace RobotStudio.UI.Modeling
 			this.ClearTempGfx();
 			// Every edge end of the selected wires is collected; Distinct keeps a vertex shared by
 			// two edges to a single arrow.
-			IEnumerable<Vertex> enumerable = (from w in this.curveMultiSelector.SelectedObjects.OfType<Wire>()
+			IEnumerable<Vertex> vertices = (from w in this.curveMultiSelector.SelectedObjects.OfType<Wire>()
 			from e in w.GetEdges()
 			from v in new Vertex[]
 			{
 				e.StartVertex,
 				e.EndVertex
 			}
-			select v).Distinct<Vertex>();
+			select v).Distinct();
 			Vector3 translation = -Station.ActiveStation.UCS.Matrix.GetAxisVector(Axis.AxisZ);
 			// The arrow length scales with the graphics frame size option: a frame size of 100
 			// puts the arrow tail 1000 units back along the projection direction.
-			double value = (double)Options.GetValue("RobotStudio", "Graphics.FrameSize.Current");
-			using (IEnumerator<Vertex> enumerator = enumerable.GetEnumerator())
+			double frameSize = (double)Options.GetValue("RobotStudio", "Graphics.FrameSize.Current");
+			foreach (Vertex vertex in vertices)
 			{
-				while (enumerator.MoveNext())
-				{
-					Vertex vertex = enumerator.Current;
-					Matrix4 matrix = vertex.Body.Transform.GlobalMatrix;
-					Vector3 p = matrix.MultiplyPoint(vertex.Position);
-					Vector3 p2 = p + translation * value * 10.0;
-					Matrix4 matrix2 = matrix.Inverse();
-					matrix2.MultiplyVector(translation);
-					matrix2.MultiplyPoint(p2);
-					// Each arrow is drawn from the offset tail to the vertex in station space, so
-					// it points along the projection direction.
-					TemporaryGraphic item = this._tempGfx.DrawArrow(p2, p, value, 2.0, System.Drawing.Color.Yellow);
-					this._projectionPreview.Add(item);
-				}
+				Matrix4 matrix = vertex.Body.Transform.GlobalMatrix;
+				Vector3 head = matrix.MultiplyPoint(vertex.Position);
+				Vector3 tail = head + translation * frameSize * 10.0;
+				// Each arrow is drawn from the offset tail to the vertex in station space, so
+				// it points along the projection direction.
+				this._projectionPreview.Add(this._tempGfx.DrawArrow(tail, head, frameSize, 2.0, System.Drawing.Color.Yellow));
 			}
 		}
 
@@ -160,12 +152,9 @@ namespace RobotStudio.UI.Modeling
 		{
 			// All preview arrows are deleted before the list is emptied, so no temporary graphic
 			// is left without an owner.
-			using (List<TemporaryGraphic>.Enumerator enumerator = this._projectionPreview.GetEnumerator())
+			foreach (TemporaryGraphic arrow in this._projectionPreview)
 			{
-				while (enumerator.MoveNext())
-				{
-					enumerator.Current.Delete();
-				}
+				arrow.Delete();
 			}
 			this._projectionPreview.Clear();
 		}
