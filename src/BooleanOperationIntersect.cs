@@ -115,7 +115,7 @@ namespace RobotStudio.UI.Modeling
             List<Body> bodyListFirstObject = GetBodyListFromTagObject(textBoxFirstObject.Tag);
             List<Body> bodyListSecondObject = GetBodyListFromTagObject(textBoxSecondObject.Tag);
             Part part = new Part();
-            bool flag = false;
+            bool intersectionWasPerformed = false;
             bool pairFailed = false;
             // Every failed body pair is reported as curves not being supported, whatever the real
             // cause of the failure.
@@ -147,15 +147,15 @@ namespace RobotStudio.UI.Modeling
                         foreach (Body bodyInter in bodyArray)
                         {
                             part.Bodies.Add(bodyInter);
-                            flag = true;
+                            intersectionWasPerformed = true;
                         }
                     }
                 }
             }
             Station activeStation = Station.ActiveStation;
-            // The flag is set only when at least one piece came back. With no pieces, no empty
-            // part is added and the originals are left in place.
-            if ((activeStation != null) & flag)
+            // intersectionWasPerformed is set only when at least one piece came back. With no
+            // pieces, no empty part is added and the originals are left in place.
+            if ((activeStation != null) & intersectionWasPerformed)
             {
                 string uniqueNameForType = NamingManager.GetUniqueNameForType(typeof(Part), activeStation );
                 part.Name = uniqueNameForType;
@@ -163,7 +163,7 @@ namespace RobotStudio.UI.Modeling
             }
             // The originals are deleted even when there is no active station to receive the
             // result, but kept after a failed pair. This is inside the caller's undo step.
-            if (!checkBoxKeepOriginal.Checked & flag & !pairFailed)
+            if (!checkBoxKeepOriginal.Checked & intersectionWasPerformed & !pairFailed)
             {
                 CleanUpOriginals(bodyListFirstObject, bodyListSecondObject);
             }

@@ -113,7 +113,7 @@ namespace RobotStudio.UI.Modeling
             List<Body> firstBodyList = GetBodyListFromTagObject(textBoxFirstObject.Tag);
             List<Body> secondBodyList = GetBodyListFromTagObject(textBoxSecondObject.Tag);
             Part part = new Part();
-            bool flag = false;
+            bool subtractionWasPerformed = false;
             bool pairFailed = false;
             // Every failed body pair is reported as curves not being supported, whatever the real
             // cause of the failure.
@@ -145,15 +145,15 @@ namespace RobotStudio.UI.Modeling
                         foreach (Body bodyCut in bodyArray)
                         {
                             part.Bodies.Add(bodyCut);
-                            flag = true;
+                            subtractionWasPerformed = true;
                         }
                     }
                 }
             }
             Station activeStation = Station.ActiveStation;
-            // The flag is set only when at least one piece came back. With no pieces, no empty
-            // part is added and the originals are left in place.
-            if ((activeStation != null) & flag)
+            // subtractionWasPerformed is set only when at least one piece came back. With no
+            // pieces, no empty part is added and the originals are left in place.
+            if ((activeStation != null) & subtractionWasPerformed)
             {
                 string uniqueNameForType = NamingManager.GetUniqueNameForType(typeof(Part), activeStation);
                 part.Name = uniqueNameForType;
@@ -161,7 +161,7 @@ namespace RobotStudio.UI.Modeling
             }
             // The originals are deleted even when there is no active station to receive the
             // result, but kept after a failed pair. This is inside the caller's undo step.
-            if (!checkBoxKeepOriginal.Checked & flag & !pairFailed)
+            if (!checkBoxKeepOriginal.Checked & subtractionWasPerformed & !pairFailed)
             {
                 CleanUpOriginals(firstBodyList, secondBodyList);
             }

@@ -69,7 +69,7 @@ namespace RobotStudio.UI.Modeling
             double radius = numericTextBoxRadius.Value;
             // The centre and the RPY orientation are combined into one local matrix, then placed
             // in the selected reference frame.
-            Matrix4 m_OutPutObjectPosition = refCoordSys.Current.Transform.GlobalMatrix * new Matrix4(localPosition, orientation);
+            Matrix4 outputObjectPosition = refCoordSys.Current.Transform.GlobalMatrix * new Matrix4(localPosition, orientation);
 
             // Create the Circle
             Station station = Station.ActiveStation;
@@ -80,7 +80,7 @@ namespace RobotStudio.UI.Modeling
             Body b = Body.CreateSurfaceCircle(Matrix4.Identity, radius);
             outpart.Bodies.Add(b);
             station.GraphicComponents.Add(outpart);
-            b.Transform.Matrix = m_OutPutObjectPosition;
+            b.Transform.Matrix = outputObjectPosition;
 
             string name = ABBInternal.StationLogic.NamingManager.GetUniqueNameForType(typeof(Part), station);
             outpart.Name = name;

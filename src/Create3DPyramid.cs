@@ -80,24 +80,24 @@ namespace RobotStudio.UI.Modeling
             }
             else
             {
-                Part part1 = new Part();
+                Part part = new Part();
 
                 // The body is built at the origin and moved into place afterwards through its
                 // transform.
-                Body body1 = Body.CreateSolidPyramid(Matrix4.Identity, valueCenterToCorner, valueHeight, numberOfSides);
-                part1.Bodies.Add(body1);
-                station.GraphicComponents.Add(part1);
+                Body body = Body.CreateSolidPyramid(Matrix4.Identity, valueCenterToCorner, valueHeight, numberOfSides);
+                part.Bodies.Add(body);
+                station.GraphicComponents.Add(part);
 
-                body1.Transform.Matrix = this.refCoordSys.Current.Transform.GlobalMatrix * m;
+                body.Transform.Matrix = this.refCoordSys.Current.Transform.GlobalMatrix * m;
 
                 // make sure we get a unique name
                 string uniqueName = ABBInternal.StationLogic.NamingManager.GetUniqueNameForType(typeof(Part), station);
-                part1.Name = uniqueName;
+                part.Name = uniqueName;
                 Logger.AddMessage(new LogMessage
                     (string.Format(ModelingToolResource.SOLID_CREATED, uniqueName)));
                 // Clearing first leaves only the new part selected.
                 Selection.SelectedObjects.Clear();
-                Selection.SelectedObjects.Add(part1);
+                Selection.SelectedObjects.Add(part);
             }
         }
 

@@ -70,25 +70,25 @@ namespace RobotStudio.UI.Modeling
             }
             else
             {
-                Part part1 = new Part();
+                Part part = new Part();
 
                 // The body is created at the origin and positioned afterwards through its
                 // transform.
-                Body body1 = Body.CreateSolidSphere(new Vector3(0, 0, 0), valueRadius);
-                part1.Bodies.Add(body1);
-                station.GraphicComponents.Add(part1);
+                Body body = Body.CreateSolidSphere(new Vector3(0, 0, 0), valueRadius);
+                part.Bodies.Add(body);
+                station.GraphicComponents.Add(part);
 
-                body1.Transform.Matrix = this.refCoordSys.Current.Transform.GlobalMatrix * m;
+                body.Transform.Matrix = this.refCoordSys.Current.Transform.GlobalMatrix * m;
 
                 // Make sure we get a unique name
                 string uniqueName = ABBInternal.StationLogic.NamingManager.GetUniqueNameForType(typeof(Part), station);
-                part1.Name = uniqueName;
+                part.Name = uniqueName;
                 Logger.AddMessage(new LogMessage
                     (string.Format(ModelingToolResource.SOLID_CREATED, uniqueName)));
 
                 // Clearing first leaves only the new part selected.
                 Selection.SelectedObjects.Clear();
-                Selection.SelectedObjects.Add(part1);
+                Selection.SelectedObjects.Add(part);
             }
         }
 

@@ -110,9 +110,9 @@ namespace RobotStudio.UI.Modeling
             if (Station.ActiveStation == null)
                 return;
 
-            var expression = Selection.SelectedObjects.SingleSelectedObject;
-            e.Enabled = expression is Body ||
-                        (expression is Part && (expression as Part).HasGeometry);
+            var selection = Selection.SelectedObjects.SingleSelectedObject;
+            e.Enabled = selection is Body ||
+                        (selection is Part && (selection as Part).HasGeometry);
         }
 
         private static void MirrorObject_ExecuteCommand(object sender, ExecuteCommandEventArgs e)
