@@ -380,7 +380,7 @@ namespace RobotStudio.UI.Modeling
 					//
 					// calculate correct position and orientation for spline
 					// and update it to local consideration
-					ABB.Robotics.Math.Matrix4 m_OutPutObjectPosition = refCoordSys1.Current.Transform.GlobalMatrix * new ABB.Robotics.Math.Matrix4(vLocalConsideration);
+					ABB.Robotics.Math.Matrix4 outputObjectPosition = refCoordSys1.Current.Transform.GlobalMatrix * new ABB.Robotics.Math.Matrix4(vLocalConsideration);
 					//
 					// create objects
 					Station station = Station.ActiveStation;
@@ -390,7 +390,7 @@ namespace RobotStudio.UI.Modeling
 					station.GraphicComponents.Add(outpart);
 					// The transform is set after the part is in the station, and it is set on the
 					// body, not on the part.
-					b.Transform.Matrix = m_OutPutObjectPosition;
+					b.Transform.Matrix = outputObjectPosition;
 
 					string name = ABBInternal.StationLogic.NamingManager.GetUniqueNameForType(typeof(Part), station);
 					outpart.Name = name;
@@ -468,7 +468,7 @@ namespace RobotStudio.UI.Modeling
 				else
 				{
 					// Produces the control point text followed by its 1-based number.
-					return String.Format(TypeName + Index, new System.Object[0]);
+					return String.Format(TypeName + Index);
 				}
 			}
 		}
@@ -495,9 +495,8 @@ namespace RobotStudio.UI.Modeling
 		// private function to do clear to temporary graphics
 		private void ClearTempGfx()
 		{
-			foreach(object obj in m_TempGfx)
+			foreach(TemporaryGraphic tgfx in m_TempGfx)
 			{
-				TemporaryGraphic tgfx = (TemporaryGraphic)obj;
 				tgfx.Delete();
 			}
 			m_TempGfx.Clear();

@@ -11,7 +11,7 @@ namespace RobotStudio.UI.Modeling
         internal static void Register()
         {
             // Wires the "MergeToPart" button to its handlers.
-            CommandBarButton btn = (CommandBarButton)CommandBarButton.FromID("MergeToPart");
+            CommandBarButton btn = CommandBarButton.FromID("MergeToPart");
 
             btn.UpdateCommandUI += new UpdateCommandUIEventHandler(btn_UpdateCommandUI);
             btn.ExecuteCommand += new ExecuteCommandEventHandler(btn_ExecuteCommand);

@@ -20,7 +20,7 @@ namespace RobotStudio.UI.Modeling
 
         internal static void Register()
         {
-            CommandBarButton btn = (CommandBarButton)CommandBarButton.FromID("PartRecreateGraphics");
+            CommandBarButton btn = CommandBarButton.FromID("PartRecreateGraphics");
 
             btn.UpdateCommandUI += new UpdateCommandUIEventHandler(btn_UpdateCommandUI);
             btn.ExecuteCommand += new ExecuteCommandEventHandler(btn_ExecuteCommand);
@@ -90,7 +90,7 @@ namespace RobotStudio.UI.Modeling
         public string Caption
         {
             // Button caption plus the part's text. For example, "<caption>: <part>".
-            get  { return ((CommandBarButton)CommandBarButton.FromID("PartRecreateGraphics")).Caption + ": " + _part; }
+            get  { return CommandBarButton.FromID("PartRecreateGraphics").Caption + ": " + _part; }
         }
 
         public event EventHandler CanApplyChanged;

@@ -13,7 +13,7 @@ namespace RobotStudio.UI.Modeling
     {
         internal static void Register()
         {
-            CommandBarButton btn = (CommandBarButton)CommandBarButton.FromID("SplitPart");
+            CommandBarButton btn = CommandBarButton.FromID("SplitPart");
 
             btn.UpdateCommandUI += new UpdateCommandUIEventHandler(btn_UpdateCommandUI);
             btn.ExecuteCommand += new ExecuteCommandEventHandler(btn_ExecuteCommand);
